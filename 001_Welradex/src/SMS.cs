@@ -1,0 +1,53 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+
+/**
+* this class used to send SMS
+*/
+
+namespace Welradex
+{
+    public class SMS
+    {
+
+        private Delegate ad;
+
+        // submit SMS 
+        public void sendMessage(int mobile, string message)
+        {
+            // our username provided by 3rd party 
+            string username = "sms_user";
+            // our password provided by 3rd party 
+            string password = "YOUR_SMS_PASSWORD";
+            // sending SMS from this sender name
+            string messageSender = "SmsSender";
+            // u for utf-8 , m for english   
+            string messageType = "u";
+            
+            // URL which need to be opened
+            string smsURL = "https://www.shamelsms.net/api/httpSms.aspx?username=" + username + "&password="
+                + password + "&mobile=966" + mobile + "&unicodetype="+ messageType + "&message=" + Uri.EscapeDataString(message ?? "") + "&sender=" + messageSender;
+            var getRequest = (HttpWebRequest)WebRequest.Create(smsURL);
+            getRequest.BeginGetResponse(FeedDownloaded, getRequest);
+
+        }
+
+        // callback , notify me if something hit me through http thread 
+        private void FeedDownloaded(IAsyncResult result)
+        {
+            var webRequest = result.AsyncState as HttpWebRequest;
+            try
+            {
+                var response = webRequest.EndGetResponse(result);
+                var dataStream = response.GetResponseStream();
+            }
+            catch (Exception ex)
+            {
+                Debug.WriteLine(ex);
+            }
+
+        }
+    }
+}

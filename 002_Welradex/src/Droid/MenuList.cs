@@ -1,0 +1,132 @@
+using System;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+
+using ApplicationInfo = Android.Content.PM.ApplicationInfo;
+using ParseUser = Parse.ParseUser;
+
+
+
+namespace Welradex.Droid
+{
+    public class MenuList
+    {
+        UserCoreData ucd = new UserCoreData();
+        
+        public void InitializeMenuList(Android.Content.Context context, Button menuList)
+        {
+            Users user = new Users();
+            try
+            {
+                user = ucd.getCoreUser();
+            }
+            catch (Exception)
+            {
+            }
+            try
+            {
+                ParseUser currentUser = ParseUser.CurrentUser;
+                if (currentUser != null && user.objectId != "")
+                {
+                    InitializeUserMenuList(context, menuList);
+                }
+                else
+                {
+                    InitializeGuestMenuList(context, menuList);                }
+            }
+            catch (Exception e)
+            {
+                System.Console.WriteLine(e.Message);
+            }
+            
+        }
+
+        public void InitializeGuestMenuList(Android.Content.Context context, Button menuList)
+        {
+            
+            menuList.Click += (s, arg) =>
+            {
+                PopupMenu popup = new PopupMenu(context, menuList);
+                popup.Inflate(Resource.Menu.guest_menu);
+                
+                popup.MenuItemClick += (s1, arg1) =>
+                {
+                    if (arg1.Item.Order == 1)
+                    {
+                        Intent intent2 = new Intent(context, typeof(StartActivity));
+                        context.StartActivity(intent2);
+                    }else if (arg1.Item.Order == 2)
+                    {
+                        Intent intent2 = new Intent(context, typeof(QuickSearchActivity));
+                        context.StartActivity(intent2);
+                    }else if(arg1.Item.Order == 3)
+                    {
+                        Intent intent2 = new Intent(context, typeof(MyRequestsActivity));
+                        context.StartActivity(intent2);
+                    }else if (arg1.Item.Order == 4)
+                    {
+                        Intent intent2 = new Intent(context, typeof(AboutUsActivity));
+                        context.StartActivity(intent2);
+                    }
+                };
+                popup.Show();
+            };
+        }
+
+        public void InitializeUserMenuList(Android.Content.Context context, Button menuList)
+        {
+            
+            menuList.Click += (s, arg) =>
+            {
+                PopupMenu popup = new PopupMenu(context, menuList);
+                popup.Inflate(Resource.Menu.user_menu);
+                
+                popup.MenuItemClick += (s1, arg1) =>
+                {
+                    string x = arg1.Item.Order.ToString()+" -- "+arg1.Item.ItemId.ToString();
+                    if (arg1.Item.Order == 1)
+                    {
+                        Intent intent2 = new Intent(context, typeof(UserHomeActivity));
+                        context.StartActivity(intent2);
+                    }else if (arg1.Item.Order == 2)
+                    {
+                        Intent intent2 = new Intent(context, typeof(RequestsTypeActivity));
+                        context.StartActivity(intent2);
+                    }
+                    else if (arg1.Item.Order == 3)
+                    {
+                        Intent intent2 = new Intent(context, typeof(MyRequestsActivity));
+                        context.StartActivity(intent2);
+                    }
+                    else if (arg1.Item.Order == 4)
+                    {
+                        Intent intent2 = new Intent(context, typeof(MyInfoActivity));
+                        context.StartActivity(intent2);
+                    } else if (arg1.Item.Order == 5)
+                    {
+                        Intent intent2 = new Intent(context, typeof(SeachTypeActivity));
+                        context.StartActivity(intent2);
+                    }else if(arg1.Item.Order == 6)
+                    {
+                        Intent intent2 = new Intent(context, typeof(createTripTypeActivity));
+                        context.StartActivity(intent2);
+                    }else if (arg1.Item.Order == 7)
+                    {
+                        Intent intent2 = new Intent(context, typeof(UserAboutUsActivity));
+                        context.StartActivity(intent2);
+                    }else if (arg1.Item.Order == 8)
+                    {
+                        Logout l = new Logout();
+                        l.logMeOut(context);
+                    }
+
+                };
+                popup.Show();
+            };
+        }
+    }
+}

@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Views.Animations;
+using Android.Widget;
+using Java.Lang;
+
+
+
+namespace Welradex.Droid
+{
+    /// <summary>
+    /// List adapter for ride requests, using the myRequestRow_items layout.
+    /// </summary>
+    [Activity(Label = "MyRequestsAdapter_Riders")]
+    public class MyRequestsAdapter_Riders : BaseAdapter
+    {
+        Activity activity;
+        /// <summary>
+        /// Keeps the list passed in, not a copy, so later changes to that list show up in the rows.
+        /// </summary>
+        public List<DB_Models.Requests> requests = new List<DB_Models.Requests>();
+        public MyRequestsAdapter_Riders(Activity activity, List<DB_Models.Requests> requestsResult)
+        {
+            this.activity = activity;
+            requests = requestsResult;
+
+        }
+        public override int Count
+        {
+            get
+            {
+                return requests.Count;
+            }
+        }
+
+        public override View GetView(int position, View convertView, ViewGroup parent)
+        {
+            // Reuses the recycled row when one is given and inflates a new one otherwise.
+            View view1 = convertView ?? activity.LayoutInflater.Inflate(Resource.Layout.myRequestRow_items, parent, false);
+            try
+            {
+                var name = view1.FindViewById<TextView>(Resource.Id.name);
+                var fromSpinner = view1.FindViewById<TextView>(Resource.Id.fromSpinner);
+                var toSpinner = view1.FindViewById<TextView>(Resource.Id.toSpinner);
+
+                var requestItem = requests[position];
+                // A new StationsCoreData is created for every row that is bound.
+                StationsCoreData SCD = new StationsCoreData();
+                name.Text = requestItem.name;
+                fromSpinner.Text = SCD.getCityName(requestItem.from);
+                toSpinner.Text = SCD.getCityName(requestItem.to);
+                // Slides the row in from 500 pixels to the left over 400 ms, on every bind.
+                Animation anim = new TranslateAnimation(-500, 0, 0, 0);
+                anim.Duration = 400;
+                anim.Start();
+                view1.StartAnimation(anim);
+                return view1;
+            }
+            catch (System.Exception ex)
+            {
+                System.Console.Write(ex.Message);
+                return view1;
+            }
+        }
+
+        /// <summary>
+        /// Returns no item object; GetItemId returns the request's database id.
+        /// </summary>
+        public override Java.Lang.Object GetItem(int position)
+        {
+            return null;
+        }
+
+        public override long GetItemId(int position)
+        {
+            return requests[position].id;
+        }
+    }
+}

@@ -1,0 +1,161 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Parse;
+
+namespace Welradex.Droid.ParseClasses.Models
+{
+    /// <summary>
+    /// One offer row from the "RiderRequestOffers" class; the instance methods ignore their own
+    /// fields and work only on arguments and the backend.
+    /// </summary>
+    public class OffersRider
+    {
+        public int id;
+        public string objectId;
+        public string driverId;
+        public string riderId;
+        public int price;
+        public string comments;
+        public bool isApproved;
+
+        /// <summary>
+        /// Fields start empty rather than null, so an offer that is never bound still has safe
+        /// defaults.
+        /// </summary>
+        public OffersRider()
+        {
+            objectId = "";
+            driverId = "";
+            riderId = "";
+            price = 0;
+            comments = "";
+            isApproved = false;
+        }
+
+        public List<OffersRider> getAllRiders()
+        {
+            List<OffersRider> offersLst = new List<OffersRider>();
+
+            ParseQuery < ParseObject > query = ParseObject.GetQuery("RiderRequestOffers");
+            // Blocks on the query; a failed query throws an AggregateException out of .Result
+            // instead of yielding an empty list.
+            IEnumerable<ParseObject> results = query.FindAsync().Result;
+            offersLst = bindOffersData(results);
+
+            return offersLst;
+        }
+
+        public bool addRiderOffer(OffersRider riderOffer)
+        {
+            bool flag = false;
+
+            ParseObject rider = new ParseObject("RiderRequestOffers");
+            rider["driverId"] = riderOffer.driverId;
+            rider["riderId"] = riderOffer.riderId;
+            rider["price"] = riderOffer.price;
+            rider["comments"] = riderOffer.comments;
+            rider["isApproved"] = riderOffer.isApproved;
+            Task oPtask = rider.SaveAsync();
+            // Busy-waits on the calling thread until the save ends; a fault counts as failure and
+            // no exception is raised here.
+            while (!oPtask.IsCompleted) { }
+            flag = oPtask.IsFaulted == true ? false : true;
+            return flag;
+        }
+
+        public List<OffersRider> getOffersForRider(string riderId)
+        {
+            List<OffersRider> offersLst = new List<OffersRider>();
+
+            ParseQuery<ParseObject> query = ParseObject.GetQuery("RiderRequestOffers")
+                                         .WhereEqualTo("riderId",riderId);
+            IEnumerable<ParseObject> results = query.FindAsync().Result;
+            offersLst = bindOffersData(results);
+
+            return offersLst;
+        }
+
+
+        public OffersRider getOfferById(string offerId)
+        {
+            OffersRider offer = new OffersRider();
+
+            var query = ParseObject.GetQuery("RiderRequestOffers");
+            // Blocks until the fetch ends; an unknown objectId makes .Result throw rather than
+            // return null, so the fallback default offer is reached only on a null result.
+            ParseObject results = query.GetAsync(offerId).Result;
+            if (results != null)
+            {
+                offer = bindSingleOffer(results);
+            }
+            return offer;
+        }
+      
+
+        public bool editOffer(OffersRider newOffer)
+        {
+            int flag = 0;
+            var query = ParseObject.GetQuery("RiderRequestOffers");
+            // The offer must already exist under newOffer.objectId; every field is overwritten, so
+            // unset values save as empty strings, 0 or false.
+            ParseObject Rider = query.GetAsync(newOffer.objectId).Result;
+            Rider["driverId"] = newOffer.driverId;
+            Rider["riderId"] = newOffer.riderId;
+            Rider["price"] = newOffer.price;
+            Rider["comments"] = newOffer.comments;
+            Rider["isApproved"] = newOffer.isApproved;
+            Task oPtask = Rider.SaveAsync();
+            while (!oPtask.IsCompleted) { }
+            flag = oPtask.IsFaulted == true ? 0 : 1;
+            return flag == 0 ? false : true;
+        }
+
+        public bool deleteOffer(string offerId)
+        {
+            var query = ParseObject.GetQuery("RiderRequestOffers");
+            ParseObject Rider = query.GetAsync(offerId).Result;
+            Task oPtask = Rider.DeleteAsync();
+            // DeleteAsync is not awaited, so this usually checks a task still running and returns
+            // true even if the delete later fails.
+            return oPtask.IsFaulted == true ? false : true;
+        }
+
+        private List<OffersRider> bindOffersData(IEnumerable<ParseObject> IeParseObjects)
+        {
+            List<OffersRider> LO_riders = new List<OffersRider>();
+            if (IeParseObjects != null)
+            {
+                foreach (var row in IeParseObjects)
+                {
+                    LO_riders.Add(bindSingleOffer(row));
+                }
+            }
+
+            return LO_riders;
+        }
+
+        /// <summary>
+        /// A null object gives a default offer. Get&lt;T&gt; throws if a column is missing, so
+        /// every row needs all five fields.
+        /// </summary>
+        private OffersRider bindSingleOffer(ParseObject One_P_Object)
+        {
+            OffersRider riderOffer = new OffersRider();
+
+            if (One_P_Object != null)
+            {
+                riderOffer.objectId = One_P_Object.ObjectId;
+                riderOffer.driverId = One_P_Object.Get<string>("driverId");
+                riderOffer.riderId= One_P_Object.Get<string>("riderId");
+                riderOffer.price = One_P_Object.Get<int>("price");
+                riderOffer.comments = One_P_Object.Get<string>("comments");
+                riderOffer.isApproved = One_P_Object.Get<bool>("isApproved");
+            }
+
+            return riderOffer;
+        }
+
+
+
+    }
+}
