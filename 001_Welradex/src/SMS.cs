@@ -14,6 +14,9 @@ namespace Welradex
 
         private Delegate ad;
 
+        // the SMS gateway's address
+        public static String GatewayURL = "https://www.shamelsms.net/api/httpSms.aspx";
+
         // submit SMS 
         public void sendMessage(int mobile, string message)
         {
@@ -27,7 +30,7 @@ namespace Welradex
             string messageType = "u";
             
             // URL which need to be opened
-            string smsURL = "https://www.shamelsms.net/api/httpSms.aspx?username=" + username + "&password="
+            string smsURL = GatewayURL + "?username=" + username + "&password="
                 + password + "&mobile=966" + mobile + "&unicodetype="+ messageType + "&message=" + Uri.EscapeDataString(message ?? "") + "&sender=" + messageSender;
             var getRequest = (HttpWebRequest)WebRequest.Create(smsURL);
             getRequest.BeginGetResponse(FeedDownloaded, getRequest);

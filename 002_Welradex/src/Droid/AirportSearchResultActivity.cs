@@ -104,9 +104,7 @@ namespace Welradex.Droid
 
             string title = GetString(Resource.String.noTripForStation);
 
-            // Reads trip.airportNumber from the field instance, which getAirportTripsForAirport is
-            // given nothing to fill, not from airport.number.
-            string tripTypeName = new StationsCoreData().getAirportName(trip.airportNumber);
+            string tripTypeName = new StationsCoreData().getAirportName(airport.number);
 
             EMController.sendEmail(title, tripTypeName);
 

@@ -24,6 +24,8 @@ namespace Welradex.Droid
         string RestId = "Basic YOUR_ONESIGNAL_REST_API_KEY";
 
         private static string  oneSignalDebugMessage;
+        // OneSignal's REST API for notifications
+        public static String ApiURL = "https://onesignal.com/api/v1/notifications";
         StationsCoreData SCD = new StationsCoreData();
         public SendPushNotifications()
         {
@@ -690,7 +692,7 @@ namespace Welradex.Droid
 
         public void SendNotification(byte[] byteArray)
         {
-            var request = WebRequest.Create("https://onesignal.com/api/v1/notifications") as HttpWebRequest;
+            var request = WebRequest.Create(ApiURL) as HttpWebRequest;
             request.KeepAlive = true;
             request.Method = "POST";
             request.ContentType = "application/json; charset=utf-8";

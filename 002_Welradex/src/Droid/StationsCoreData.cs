@@ -13,7 +13,8 @@ namespace Welradex.Droid
         SQLiteConnection conn = new SQLiteConnection(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "WelradexCoreData.db3"), true);
         public StationsCoreData()
         {
-
+            createCitiesTable();
+            createAirportsTable();
         }
         public string createCitiesTable()
         {
