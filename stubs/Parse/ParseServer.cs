@@ -2,7 +2,8 @@
 // this process. Its rows live in memory and in one JSON file (DataFile), written after each
 // change; a first start with no such file loads the seed (stubs/Parse/seed.json, copied beside
 // the program as parse-seed.json). Dates and geo points keep Parse's type tags in the file:
-// {"__type":"Date","iso":...} and {"__type":"GeoPoint","latitude":...,"longitude":...}.
+// {"__type":"Date","iso":...} and {"__type":"GeoPoint","latitude":...,"longitude":...}; the seed
+// may give a date as {"__type":"Date","daysFromNow":...}, counted from the first start.
 // One lock (Gate) guards the rows and the signed-in user, so background tasks may call in.
 using System;
 using System.Collections.Generic;
@@ -120,6 +121,8 @@ namespace Parse
                 case JsonValueKind.Null: return null;
             }
             string type = e.ValueKind == JsonValueKind.Object && e.TryGetProperty("__type", out var t) ? t.GetString() : null;
+            if (type == "Date" && e.TryGetProperty("daysFromNow", out var days)) // the seed's trips lie ahead of the first start
+                return DateTime.UtcNow.AddDays(days.GetDouble());
             if (type == "Date")
                 return DateTime.Parse(e.GetProperty("iso").GetString(), CultureInfo.InvariantCulture,
                     DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);

@@ -56,7 +56,8 @@ namespace Welradex.Tests
             Assert.Equal(new[] { "next", "near" }, trips.getTrip_From_To_RangeDate(1, 2, 3).Select(t => t.comment));
             Assert.Equal(new[] { "near", "next", "week" }, trips.getTrip_From_To_RangeDate(1, 2, 7).Select(t => t.comment));
             Assert.Equal(new[] { "next", "makkah", "near" }, trips.getTrip_From_To_RangeDate_Zone(1, 2, 3).Select(t => t.comment));
-            Assert.Equal(new[] { "driver0001", "driver0001", "driver0002" },
+            // with the seeded trip from Riyadh tomorrow
+            Assert.Equal(new[] { "driver0001", "driver0001", "driver0002", "driver0002" },
                 trips.getTripsDriversId_From_To_RangeDate_Zone(3, 1).OrderBy(id => id));
         }
 
