@@ -357,20 +357,18 @@ namespace Android
             return Act(() =>
             {
                 View view = id == "list" && Top is ListActivity own ? own.ListView : FindView(id);
-                if (view == null) throw new StepError("no view " + id + " on the screen");
+                if (view == null) throw new StepError("no view " + id + (TopDialogs().Any() ? " in the open dialog" : " on the screen"));
                 if (!(view is T typed)) throw new StepError(id + " is a " + view.GetType().Name);
                 if (!view.Enabled) throw new StepError(id + " is disabled");
                 act(typed);
             });
         }
 
+        /// <summary>An open dialog is modal: only its own views can be reached.</summary>
         View FindView(string id)
         {
-            foreach (var dialog in TopDialogs().AsEnumerable().Reverse())
-            {
-                View found = dialog.View?.Find(v => v.IdName == id);
-                if (found != null) return found;
-            }
+            var dialog = TopDialogs().LastOrDefault();
+            if (dialog != null) return dialog.View?.Find(v => v.IdName == id);
             return Top?.Content?.Find(v => v.IdName == id);
         }
 

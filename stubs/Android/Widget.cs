@@ -72,6 +72,7 @@ namespace Android.Widget
             get { return isChecked; }
             set
             {
+                if (isChecked == value) return;
                 isChecked = value;
                 CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
             }

@@ -1,7 +1,7 @@
 // Stands in for the mail server the app's EmailController sends to (System.Net.Mail.SmtpClient,
 // no TLS, no authentication): enough SMTP for SmtpClient (EHLO/HELO, MAIL FROM, RCPT TO, DATA,
-// RSET, NOOP, QUIT). Each mail's sender, recipients, subject and body are logged, the MIME decoded
-// the way SmtpClient writes it (RFC 2047 encoded-words, base64 or quoted-printable bodies).
+// QUIT). Each mail's sender, recipients, subject and body are logged, decoded the way SmtpClient
+// writes them (RFC 2047 encoded-words, a base64 or quoted-printable body).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -90,14 +90,6 @@ namespace Welradex.Services
                         if (message == null) return;
                         LogMail(from, to, message);
                         Reply(stream, "250 OK queued");
-                        break;
-                    case "RSET":
-                        from = "";
-                        to.Clear();
-                        Reply(stream, "250 OK");
-                        break;
-                    case "NOOP":
-                        Reply(stream, "250 OK");
                         break;
                     case "QUIT":
                         Reply(stream, "221 bye");
@@ -230,33 +222,12 @@ namespace Welradex.Services
             charset = null;
         }
 
-        /// <summary>The text of a body: for multipart, the first text/plain part (else the first part).</summary>
+        /// <summary>The text of a single-part body, in its transfer encoding and charset.</summary>
         static string DecodeBody(Dictionary<string, string> headers, string body)
         {
             string type;
             headers.TryGetValue("content-type", out type);
             type = (type ?? "text/plain").Replace("\r\n", " ");
-            string boundary = Parameter(type, "boundary");
-            if (type.TrimStart().StartsWith("multipart/", StringComparison.OrdinalIgnoreCase) && boundary != null)
-            {
-                string first = null;
-                string[] chunks = body.Split(new[] { "--" + boundary }, StringSplitOptions.None);
-                for (int i = 1; i < chunks.Length; i++) // chunks[0] is the preamble
-                {
-                    string chunk = chunks[i];
-                    if (chunk.StartsWith("--")) break; // the closing boundary
-                    string partHeaderText, partBody;
-                    SplitHeaders(chunk.StartsWith("\r\n") ? chunk.Substring(2) : chunk, out partHeaderText, out partBody);
-                    var partHeaders = ParseHeaders(partHeaderText);
-                    string partType;
-                    partHeaders.TryGetValue("content-type", out partType);
-                    string text = DecodeBody(partHeaders, partBody);
-                    if (partType == null || partType.TrimStart().StartsWith("text/plain", StringComparison.OrdinalIgnoreCase))
-                        return text;
-                    if (first == null) first = text;
-                }
-                return first ?? "";
-            }
             string encoding;
             headers.TryGetValue("content-transfer-encoding", out encoding);
             encoding = (encoding ?? "").Trim().ToLowerInvariant();

@@ -29,6 +29,23 @@ namespace Welradex.Tests
             CreateNewTripActivity.from = new Stations();
             CreateNewTripActivity.to = new Stations();
             AirportSearchActivity.airport = null;
+            QuickSearchActivity.from = new Stations();
+            QuickSearchActivity.to = new Stations();
+            QuickSearchActivity.interval = 1;
+            QuickSearchActivity.returnNoTrips = false;
+            CitiesListActivity.isFromCreate = false;
+            MyInfoActivity.myCity = new Stations();
+            CustomSearchPageActivity.city = new Stations();
+            AddRiderActivity.trip = new Trip();
+            AddRiderActivity.driver = new Driver();
+            AddRiderActivity.rider = new Rider();
+            AddItemActivity.trip = new Trip();
+            AddItemActivity.driver = new Driver();
+            AddItemActivity.item = new Item();
+            SearchResultListActivity.from = SearchResultListActivity.to = SearchResultListActivity.interval = 0;
+            MyInfoCityActivity.from = 0;
+            CitiesListActivity.fromCreateNumber = 0;
+            Com.OneSignal.OneSignal.Tags.Clear();
         }
 
         static OutsideServers StartServers()

@@ -64,12 +64,12 @@ namespace Welradex.Droid
             {
                 if (itemsRequestList[e.Position].status == 1)
                 {
-                    Toast.MakeText(this, "تم حذف الطلب سابقا", ToastLength.Long).Show();
+                    Toast.MakeText(this, "تم إنهاء الطلب بنجاح سابقا", ToastLength.Long).Show();
                     return;
                 }
                 else if (itemsRequestList[e.Position].status == -1)
                 {
-                    Toast.MakeText(this, "تم إنهاء الطلب بنجاح سابقا", ToastLength.Long).Show();
+                    Toast.MakeText(this, "تم حذف الطلب سابقا", ToastLength.Long).Show();
                     return;
                 }
                 else
@@ -93,12 +93,12 @@ namespace Welradex.Droid
             {
                 if (ridersRequestList[e.Position].status == 1)
                 {
-                    Toast.MakeText(this, "تم حذف الطلب سابقا", ToastLength.Long).Show();
+                    Toast.MakeText(this, "تم إنهاء الطلب بنجاح سابقا", ToastLength.Long).Show();
                     return;
                 }
                 else if (ridersRequestList[e.Position].status == -1)
                 {
-                    Toast.MakeText(this, "تم إنهاء الطلب بنجاح سابقا", ToastLength.Long).Show();
+                    Toast.MakeText(this, "تم حذف الطلب سابقا", ToastLength.Long).Show();
                     return;
                 }
                 else

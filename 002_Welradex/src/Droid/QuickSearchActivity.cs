@@ -18,9 +18,9 @@ namespace Welradex.Droid
         /// Set by SearchResultListActivity when neither the cities nor their zones had trips.
         /// </summary>
         public static bool returnNoTrips = false;
-        static Stations from = new Stations();
-        static Stations to = new Stations();
-        static int interval = 1;
+        public static Stations from = new Stations();
+        public static Stations to = new Stations();
+        public static int interval = 1;
 
         Button menuDropList, fromButton, toButton, oneDayButton, threeDaysButton, weekButton;
         MenuList ML = new MenuList();

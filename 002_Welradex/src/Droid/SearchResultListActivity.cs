@@ -241,6 +241,7 @@ namespace Welradex.Droid
 
             alert.SetNegativeButton(GetString(Resource.String.no), (senderAlert, args) =>
             {
+				AddItemActivity.trip = new Trip();
 				AddItemActivity.trip.from = from;
 				AddItemActivity.trip.to = to;
 				AddItemActivity.trip.fromZone = SCD.getCityZone(from);
@@ -254,6 +255,7 @@ namespace Welradex.Droid
 
             alert.SetPositiveButton(GetString(Resource.String.yes), (senderAlert, args) =>
             {
+                AddRiderActivity.trip = new Trip();
                 AddRiderActivity.trip.from = from;
                 AddRiderActivity.trip.to = to;
                 AddRiderActivity.trip.fromZone = SCD.getCityZone(from);
