@@ -22,14 +22,13 @@ namespace Android.App
     [AttributeUsage(AttributeTargets.Class)]
     public class ApplicationAttribute : Attribute { }
 
-    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+    public enum Result { Ok = -1 }
 
     public class Application : ContextWrapper
     {
         /// <summary>The running application, set by the device before its OnCreate.</summary>
         public static Context Context { get; internal set; }
 
-        public Application() { }
         public Application(IntPtr javaReference, JniHandleOwnership transfer) { }
 
         public virtual void OnCreate() { }

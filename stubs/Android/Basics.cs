@@ -9,7 +9,7 @@ namespace Android.Runtime
     [AttributeUsage(AttributeTargets.Parameter)]
     public class GeneratedEnumAttribute : Attribute { }
 
-    public enum JniHandleOwnership { DoNotTransfer, TransferLocalRef, TransferGlobalRef }
+    public enum JniHandleOwnership { DoNotTransfer }
 }
 
 namespace Android.OS

@@ -75,11 +75,7 @@ namespace Android.Content
         }
     }
 
-    public class DialogClickEventArgs : EventArgs
-    {
-        public int Which { get; }
-        internal DialogClickEventArgs(int which) { Which = which; }
-    }
+    public class DialogClickEventArgs : EventArgs { }
 
     /// <summary>Answers queries on a picked file: its one column is the file's path.</summary>
     public class ContentResolver : Java.Lang.Object

@@ -278,7 +278,7 @@ namespace Android
                 if (list.Adapter == null || row < 0 || row >= list.Adapter.Count) throw new StepError("list " + id + " has no row " + row);
                 View view = list.Adapter.GetView(row, null, list);
                 long rowId = list.Adapter.GetItemId(row);
-                if (!list.PerformItemClick(view, row, rowId) && Top is ListActivity own && own.ListView == list)
+                if (!list.PerformItemClick(row) && Top is ListActivity own && own.ListView == list)
                     own.PerformListItemClick(list, view, row, rowId);
             });
         }
@@ -302,7 +302,7 @@ namespace Android
             {
                 var dialog = TopDialogs().LastOrDefault(d => which >= 0 && d.Buttons[which] != null) ?? throw new StepError("no dialog has a " + button + " button");
                 DismissDialog(dialog);
-                dialog.Handlers[which]?.Invoke(dialog, new DialogClickEventArgs(-1 - which));
+                dialog.Handlers[which]?.Invoke(dialog, new DialogClickEventArgs());
             });
         }
 

@@ -21,8 +21,7 @@ namespace Java.Util
 {
     public class Locale : Java.Lang.Object
     {
-        public string Language { get; }
-        public Locale(string language) { Language = language; }
+        public Locale(string language) { }
     }
 }
 

@@ -127,7 +127,7 @@ namespace Android.Views.Animations
 {
     using Android.Content;
 
-    public enum Dimension { Absolute = 0, RelativeToSelf = 1, RelativeToParent = 2 }
+    public enum Dimension { RelativeToParent = 2 }
 
     public class Animation : Java.Lang.Object
     {
@@ -154,7 +154,7 @@ namespace Android.Views.Animations
 
 namespace Android.Views.InputMethods
 {
-    public enum ShowFlags { Implicit = 1, Forced = 2 }
+    public enum ShowFlags { Forced = 2 }
     public enum HideSoftInputFlags { None = 0 }
 
     public class InputMethodManager : Java.Lang.Object

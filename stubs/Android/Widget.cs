@@ -19,14 +19,9 @@ namespace Android
 
 namespace Android.Text
 {
-    public class TextChangedEventArgs : EventArgs
-    {
-        public string Text { get; }
-        internal TextChangedEventArgs(string text) { Text = text; }
-    }
+    public class TextChangedEventArgs : EventArgs { }
 
-    [Flags]
-    public enum InputTypes { ClassText = 1, TextVariationPassword = 128 }
+    public enum InputTypes { TextVariationPassword = 128 }
 }
 
 namespace Android.Widget
@@ -44,7 +39,7 @@ namespace Android.Widget
             set
             {
                 text = value ?? "";
-                TextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs(text));
+                TextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs());
             }
         }
 
@@ -111,9 +106,7 @@ namespace Android.Widget
         public class ItemClickEventArgs : EventArgs
         {
             public int Position { get; }
-            public View View { get; }
-            public long Id { get; }
-            internal ItemClickEventArgs(View view, int position, long id) { View = view; Position = position; Id = id; }
+            internal ItemClickEventArgs(int position) { Position = position; }
         }
     }
 
@@ -123,10 +116,10 @@ namespace Android.Widget
         public event EventHandler<ItemClickEventArgs> ItemClick;
 
         /// <summary>Raises ItemClick; false when nothing listens to it.</summary>
-        internal bool PerformItemClick(View view, int position, long id)
+        internal bool PerformItemClick(int position)
         {
             if (ItemClick == null) return false;
-            ItemClick(this, new ItemClickEventArgs(view, position, id));
+            ItemClick(this, new ItemClickEventArgs(position));
             return true;
         }
     }
@@ -164,7 +157,7 @@ namespace Android.Widget
         public override long GetItemId(int position) { return position; }
     }
 
-    public enum ToastLength { Short = 0, Long = 1 }
+    public enum ToastLength { Long = 1 }
 
     public class Toast : Java.Lang.Object
     {
