@@ -235,7 +235,7 @@ namespace Android
             switch (words[0])
             {
                 case "start": return Start(arg);
-                case "type": return Type(arg, words.Length > 2 ? line.Trim().Split(' ', 3)[2] : "");
+                case "type": return Type(arg, rest);
                 case "click": return Click(arg);
                 case "pick": return int.TryParse(rest, out int row) ? Pick(arg, row) : "pick needs a row number\n";
                 case "check": return Check(arg, rest == "on");
