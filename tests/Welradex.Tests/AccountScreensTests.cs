@@ -63,6 +63,7 @@ namespace Welradex.Tests
             Assert.Equal("ahmad1", (await ParseUser.LogInAsync("ahmad1", "secret1")).Username);
 
             Assert.Contains(S("userAlreadyExists"), Steps("dialog positive", "click registerBtn"));
+            Assert.StartsWith("== AboutUsActivity", Steps("dialog positive", "click signUpBack", "back", "click DropListMenu", "menu 4"));
         }
 
         [Fact]
@@ -95,7 +96,7 @@ namespace Welradex.Tests
             var user = new ParseUser { Username = "driver7", Password = "secret7" };
             user["isDriver"] = true;
             await user.SignUpAsync();
-            var row = new Driver { userId = user.ObjectId, fullName = "سعد", rating = 4, tripsCounter = 7, ridersCounter = 8, itemsCounter = 9 };
+            var row = new Driver { userId = user.ObjectId, fullName = "سعد", city = "2", rating = 4, tripsCounter = 7, ridersCounter = 8, itemsCounter = 9 };
             Assert.True(row.addNewDriver(row));
             ParseUser.LogOut();
             Boot();
@@ -107,6 +108,7 @@ namespace Welradex.Tests
             Assert.Contains("TextView txtItemsCounter \"9\"", home);
             Assert.DoesNotContain("dialog:", home);
             Assert.Equal("سعد", new DriverCoreData().getCoreDriver().fullName);
+            Assert.Contains("Button myCityButton \"جدة\"", Steps("start MyInfoActivity"));
             Assert.Single(await ParseObject.GetQuery("Driver").WhereEqualTo("userId", user.ObjectId).FindAsync());
         }
 

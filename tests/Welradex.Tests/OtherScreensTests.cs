@@ -85,8 +85,7 @@ namespace Welradex.Tests
             new Trip().addNewTrip(new Trip { driverId = driver, from = 1, to = 5, date = new DateTime(2025, 4, 3, 10, 0, 0), car = "كامري" });
             Save("AirportTrip", ("driverId", driver), ("airportNumber", 2), ("sortFactor", 1), ("car", "جمس يوكن"));
 
-            // the names come from the city and airport lists those screens store on the phone
-            string screen = Steps("start MyInfoCityActivity", "back", "start AirportSearchActivity", "back", "click btnUserTrips");
+            string screen = Steps("click btnUserTrips");
             Assert.Contains("0: TextView text1 \"الرياض - الدمام  الخميس  1446 - 10 - 5  \"", screen);
             Assert.Contains("0: TextView text1 \"مطار الأمير محمد بن عبدالعزيز بالمدينة - جمس يوكن\"", screen);
         }

@@ -154,11 +154,11 @@ namespace Welradex.Tests
             Assert.Equal(-1, new RequestCoreData().getRidersRequestsData().Single().status);
         }
 
-        /// <summary>Logs a driver in with a stored city in zone 2 (مكة المكرمة) and the city list
-        /// on the phone, and answers with the home screen.</summary>
+        /// <summary>Logs a driver in on a new phone, with a stored city in zone 2 (مكة المكرمة),
+        /// and answers with the home screen.</summary>
         string DriverOfZone2()
         {
-            LogIn();
+            string home = LogIn();
             var store = new DriverCoreData();
             var stored = store.getCoreDriver();
             stored.city = "3";
@@ -166,7 +166,7 @@ namespace Welradex.Tests
             var driver = new Driver().getDriverById(stored.objectID);
             driver.city = "3";
             driver.editDriver(driver);
-            return Steps("start MyInfoCityActivity", "back");
+            return home;
         }
 
         string Offer(string price)

@@ -133,6 +133,7 @@ namespace Welradex.Tests
             Assert.DoesNotContain("toast:", Steps("click toCityBtn", "back"));
 
             Assert.StartsWith("== AddItemActivity", Steps("click quickSearchBtn", "dialog negative"));
+            Assert.Contains("الرياض -> جدة", Servers.WaitFor("[mail]"));
         }
 
         [Fact]

@@ -57,8 +57,9 @@ namespace Welradex.Droid
             };
         }
 
-        private void InitializeAirports()
+        public static void InitializeAirports()
         {
+            StationsCoreData SCD = new StationsCoreData();
             try
             {
                 foreach (Stations station in new Stations().getAllAirports())

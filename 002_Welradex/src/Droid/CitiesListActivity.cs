@@ -141,8 +141,9 @@ namespace Welradex.Droid
 		/// Each Stations entry is copied into a Cities row for SQLite, then the fetched list is
 		/// cached as it is.
 		/// </summary>
-		private void InitializeCities()
+		public static void InitializeCities()
 		{
+            StationsCoreData SCD = new StationsCoreData();
             List<Stations> cities = getCities();
 
             foreach (var station in cities)

@@ -22,7 +22,7 @@ namespace Welradex.Droid
             Users user = new Users();
             try
             {
-                user = ucd.getCoreUser();
+                user = ucd.getCoreUser() ?? user;
             }
             catch (Exception)
             {
@@ -30,7 +30,7 @@ namespace Welradex.Droid
             try
             {
                 ParseUser currentUser = ParseUser.CurrentUser;
-                if (currentUser != null && user.objectId != "")
+                if (currentUser != null && !string.IsNullOrEmpty(user.objectId))
                 {
                     InitializeUserMenuList(context, menuList);
                 }

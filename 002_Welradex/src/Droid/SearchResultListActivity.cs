@@ -148,6 +148,7 @@ namespace Welradex.Droid
                     {
                         // This static flag tells QuickSearch that both searches came back empty.
                         QuickSearchActivity.returnNoTrips = true;
+                        sendNoTripsEmail();
                     }
                     else
                     {

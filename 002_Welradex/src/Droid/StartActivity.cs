@@ -21,6 +21,17 @@ namespace Welradex.Droid
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.Start);
 
+            // A new device has no stations in SQLite, and the screens read city names and zones there.
+            StationsCoreData SCD = new StationsCoreData();
+            if (SCD.citiesCounter() == 0)
+            {
+                CitiesListActivity.InitializeCities();
+            }
+            if (SCD.getAllAirports().Count == 0)
+            {
+                AirportSearchActivity.InitializeAirports();
+            }
+
             menuDropList = FindViewById<Button>(Resource.Id.DropListMenu);
             ML.InitializeMenuList(this, menuDropList);
 
