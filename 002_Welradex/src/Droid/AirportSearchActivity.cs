@@ -15,7 +15,6 @@ namespace Welradex.Droid
     {
         public static Stations airport;
 
-        StationsCoreData SCD = new StationsCoreData();
         MenuList ML = new MenuList();
 
         protected override void OnCreate(Bundle savedInstanceState)
@@ -28,10 +27,7 @@ namespace Welradex.Droid
             ML.InitializeMenuList(this, menuDropList);
 
             // AirportsListActivity reads SQLite only, so the first visit stores the airports there.
-            if (SCD.getAllAirports().Count == 0)
-            {
-                InitializeAirports();
-            }
+            InitializeAirports();
 
             Button chooseAirport = FindViewById<Button>(Resource.Id.chooseAirportBtn);
             chooseAirport.Text = airport == null ? GetString(Resource.String.chooseAirport) : airport.name;
@@ -57,9 +53,14 @@ namespace Welradex.Droid
             };
         }
 
+        /// <summary>Stores the backend's airports in SQLite when none are stored yet.</summary>
         public static void InitializeAirports()
         {
             StationsCoreData SCD = new StationsCoreData();
+            if (SCD.getAllAirports().Count > 0)
+            {
+                return;
+            }
             try
             {
                 foreach (Stations station in new Stations().getAllAirports())

@@ -27,10 +27,7 @@ namespace Welradex.Droid
             {
                 CitiesListActivity.InitializeCities();
             }
-            if (SCD.getAllAirports().Count == 0)
-            {
-                AirportSearchActivity.InitializeAirports();
-            }
+            AirportSearchActivity.InitializeAirports();
 
             menuDropList = FindViewById<Button>(Resource.Id.DropListMenu);
             ML.InitializeMenuList(this, menuDropList);
