@@ -17,13 +17,15 @@ namespace Welradex
         // the SMS gateway's address
         public static String GatewayURL = "https://www.shamelsms.net/api/httpSms.aspx";
 
+        // our account provided by 3rd party, given to the app at start (SMS_USERNAME, SMS_PASSWORD)
+        public static String Username = Environment.GetEnvironmentVariable("SMS_USERNAME");
+        public static String Password = Environment.GetEnvironmentVariable("SMS_PASSWORD");
+
         // submit SMS 
         public void sendMessage(int mobile, string message)
         {
-            // our username provided by 3rd party 
-            string username = "sms_user";
-            // our password provided by 3rd party 
-            string password = "YOUR_SMS_PASSWORD";
+            string username = Username;
+            string password = Password;
             // sending SMS from this sender name
             string messageSender = "SmsSender";
             // u for utf-8 , m for english   
@@ -43,8 +45,8 @@ namespace Welradex
             var webRequest = result.AsyncState as HttpWebRequest;
             try
             {
-                var response = webRequest.EndGetResponse(result);
-                var dataStream = response.GetResponseStream();
+                using (var response = webRequest.EndGetResponse(result))
+                using (var dataStream = response.GetResponseStream()) { }
             }
             catch (Exception ex)
             {
