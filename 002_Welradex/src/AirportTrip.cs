@@ -63,9 +63,11 @@ namespace Welradex
 
             var query = ParseObject.GetQuery("AirportTrip");
 
-            // .Result blocks until the fetch completes. Any fault reaches the caller as an
-            // AggregateException.
-            ParseObject result = query.GetAsync(AirportTripId).Result;
+            // .Result blocks until the fetch completes. An unknown id gives the empty trip; any
+            // other fault reaches the caller as an AggregateException.
+            ParseObject result = null;
+            try { result = query.GetAsync(AirportTripId).Result; }
+            catch (AggregateException e) when ((e.InnerException as ParseException)?.Code == ParseException.ErrorCode.ObjectNotFound) { }
 
             if (result != null)
             {

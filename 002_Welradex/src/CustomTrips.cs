@@ -67,7 +67,8 @@ namespace Welradex
             // WhereContains is a substring match on the string city field. For example, city 1
             // also matches stored values such as "10" or "1,2".
             var query = ParseObject.GetQuery(TableName)
-              .WhereContains("city", city.ToString());
+              .WhereContains("city", city.ToString())
+              .WhereEqualTo("typeId", TypeId);
 
             // There is no catch here, so a failed query reaches the caller as an
             // AggregateException.

@@ -105,7 +105,9 @@ namespace Welradex
 
             var query = ParseObject.GetQuery("Driver");
 
-            ParseObject result = query.GetAsync(driverId).Result;
+            ParseObject result = null;
+            try { result = query.GetAsync(driverId).Result; }
+            catch (AggregateException e) when ((e.InnerException as ParseException)?.Code == ParseException.ErrorCode.ObjectNotFound) { }
 
             if (result != null)
             {
@@ -125,9 +127,9 @@ namespace Welradex
 
             var query = ParseObject.GetQuery("Driver");
 
-            query.WhereEqualTo("userId", userId);
+            query = query.WhereEqualTo("userId", userId);
 
-            ParseObject result = query.FirstAsync().Result;
+            ParseObject result = query.FirstOrDefaultAsync().Result;
 
             Driver = bindSingleDriver(result);
             return Driver.objectId;
@@ -140,7 +142,7 @@ namespace Welradex
             var query = ParseObject.GetQuery("Driver")
               .WhereEqualTo("userId", userId);
 
-            ParseObject result = query.FirstAsync().Result;
+            ParseObject result = query.FirstOrDefaultAsync().Result;
 
             Driver = bindSingleDriver(result);
             return Driver;
@@ -245,6 +247,7 @@ namespace Welradex
             var query = ParseObject.GetQuery("Driver");
             ParseObject result = query.GetAsync(objectID).Result;
             var success = result.DeleteAsync();
+            while (!success.IsCompleted) ;
             return (!success.IsFaulted);
         }
 

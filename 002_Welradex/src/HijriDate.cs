@@ -31,6 +31,7 @@ namespace Welradex
         }
         public List<HDate> getTwoWeeksDates()
         {
+            dates = new List<HDate>();
             DateTime date1 = DateTime.Now;
             TimeSpan time = new TimeSpan(4, 2, 0);
             // Covers tomorrow through fourteen days ahead and never today. Ids run from 1 to 14.

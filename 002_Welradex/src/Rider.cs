@@ -102,7 +102,9 @@ namespace Welradex
             Rider Rider = new Rider();
             var query = ParseObject.GetQuery("Rider");
 
-            ParseObject result = query.GetAsync(riderId).Result;
+            ParseObject result = null;
+            try { result = query.GetAsync(riderId).Result; }
+            catch (AggregateException e) when ((e.InnerException as ParseException)?.Code == ParseException.ErrorCode.ObjectNotFound) { }
 
             if (result != null)
             {
@@ -114,16 +116,16 @@ namespace Welradex
         }
 
         /// <summary>
-        /// Both filters are meant to apply together, and only the first matching row is bound.
+        /// Both filters apply together, and only the first matching row is bound.
         /// </summary>
         public Rider getRiderByReservationNo_And_Mobile(int mobile,string reservationNumber)
         {
             Rider Rider = new Rider();
             var query = ParseObject.GetQuery("Rider");
-            query.WhereEqualTo("mobile", mobile);
-            query.WhereEqualTo("reservationNumber", reservationNumber);
+            query = query.WhereEqualTo("mobile", mobile);
+            query = query.WhereEqualTo("reservationNumber", reservationNumber);
 
-            ParseObject result = query.FirstAsync().Result;
+            ParseObject result = query.FirstOrDefaultAsync().Result;
 
             if (result != null)
             {
@@ -171,7 +173,7 @@ namespace Welradex
 
         /// <summary>
         /// Spins until the save task completes, then returns the objectId that the save assigned to
-        /// the new row.
+        /// the new row, or an empty string when the save failed.
         /// </summary>
         public string addNewRider(Rider nRider)
         {
@@ -196,6 +198,7 @@ namespace Welradex
             Rider["isCollected"] = nRider.isCollected;
             var saveTask = Rider.SaveAsync();
             while (!saveTask.IsCompleted);
+            if (saveTask.IsFaulted) return "";
 
             return Rider.ObjectId;
         }
@@ -278,6 +281,7 @@ namespace Welradex
             var query = ParseObject.GetQuery("Rider");
             ParseObject result = query.GetAsync(objectID).Result;
             var success = result.DeleteAsync();
+            while (!success.IsCompleted) ;
             return (!success.IsFaulted);
         }
 

@@ -90,6 +90,11 @@ namespace Parse
             return Run(() => Matches().Select(Copy).FirstOrDefault());
         }
 
+        public Task<T> FirstOrDefaultAsync()
+        {
+            return FirstAsync();
+        }
+
         private ParseQuery<T> Where(string key, Func<object, bool> test)
         {
             filters.Add(row => row.TryGetValue(key, out object value) && test(value));

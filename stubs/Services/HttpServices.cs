@@ -113,7 +113,7 @@ namespace Welradex.Services
             using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
                 body = reader.ReadToEnd();
             JsonDocument doc;
-            try { doc = JsonDocument.Parse(EscapeControlCharsInStrings(body)); }
+            try { doc = JsonDocument.Parse(body); }
             catch (JsonException ex)
             {
                 log("[push] unreadable body (" + ex.Message + "): " + body);
@@ -165,27 +165,6 @@ namespace Welradex.Services
         {
             JsonElement v;
             return e.TryGetProperty(name, out v) ? v.ToString() : "";
-        }
-
-        /// <summary>The app builds its JSON by concatenation and leaves raw newlines (and possibly
-        /// other control characters) inside the strings; escape those so the JSON parses.</summary>
-        static string EscapeControlCharsInStrings(string json)
-        {
-            var sb = new StringBuilder(json.Length + 16);
-            bool inString = false, escaped = false;
-            foreach (char c in json)
-            {
-                if (inString)
-                {
-                    if (escaped) escaped = false;
-                    else if (c == '\\') escaped = true;
-                    else if (c == '"') inString = false;
-                    else if (c < ' ') { sb.Append("\\u").Append(((int)c).ToString("x4")); continue; }
-                }
-                else if (c == '"') inString = true;
-                sb.Append(c);
-            }
-            return sb.ToString();
         }
 
         // Image server: the file of that name from the images folder, or 404.

@@ -84,7 +84,7 @@ namespace Welradex.Tests
             Assert.StartsWith("== UserHomeActivity", screen);
             Assert.Contains("toast: " + S("loginDone"), screen);
             var stored = new UserCoreData().getCoreUser();
-            Assert.Equal((user.ObjectId, "driver1", "secret1"), (stored.objectId, stored.userName, stored.password));
+            Assert.Equal((user.ObjectId, "driver1", ""), (stored.objectId, stored.userName, stored.password));
             var driver = new Driver().getDriverByUserId(user.ObjectId);
             Assert.Equal(driver.objectId, new DriverCoreData().getCoreDriver().objectID);
             Assert.True((await ParseUser.LogInAsync("driver1", "secret1")).Get<bool>("isDriver"));
@@ -161,7 +161,7 @@ namespace Welradex.Tests
         }
 
         [Fact]
-        public void MyInfo_saves_city_and_fields_texts_the_password_once_and_sets_the_push_tags()
+        public void MyInfo_saves_city_and_fields_texts_the_welcome_once_and_sets_the_push_tags()
         {
             OneSignal.Tags.Clear();
             LogIn();
@@ -177,7 +177,7 @@ namespace Welradex.Tests
             string sms = Servers.WaitFor("[sms]");
             Assert.Contains("966512345678", sms);
             Assert.Contains("driver1", sms);
-            Assert.Contains("secret1", sms);
+            Assert.DoesNotContain("secret1", sms);
             Assert.Equal(("m512345678", "c2", saved.objectId), (OneSignal.Tags["mobile"], OneSignal.Tags["city"], OneSignal.Tags["objectId"]));
 
             Servers.ClearLog(); // a later save is no first save

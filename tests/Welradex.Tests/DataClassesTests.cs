@@ -91,6 +91,14 @@ namespace Welradex.Tests
         }
 
         [Fact]
+        public void LookupsByAnUnknownIdGiveTheEmptyRow()
+        {
+            Assert.Equal("", new Driver().getDriverById("gone000001").objectId);
+            Assert.Equal("", new Rider().getRiderById("gone000001").objectId);
+            Assert.Equal("", new AirportTrip().getAirportTripById("gone000001").objectId);
+        }
+
+        [Fact]
         public void Driver_OrderDriversFollowsTheTrips()
         {
             var drivers = new Driver();

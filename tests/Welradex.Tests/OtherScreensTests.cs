@@ -64,6 +64,11 @@ namespace Welradex.Tests
             Assert.Contains("ListView ListSearchResult (2 rows)", screen);
             Assert.Contains("0: TextView SR_Name \"خالد العتيبي\" | TextView SR_CarType \"تويوتا كامري\" | TextView SR_Mobile \"0501234567\" | ImageView SR_Rating (drawable Star4)", screen);
             Assert.Contains("1: TextView SR_Name \"سعد القحطاني\" | TextView SR_CarType \"هيونداي H1\" | TextView SR_Mobile \"0551234567\" | ImageView SR_Rating (drawable Star5)", screen);
+
+            screen = Steps("back", "click chooseAirportBtn", "pick list 1", "click searchAirportBtn");
+            Assert.StartsWith("== AirportSearchActivity", screen);
+            Assert.Contains("toast: " + AppStrings.S("noTripForStation"), screen);
+            Assert.Contains("مطار الأمير محمد بن عبدالعزيز بالمدينة", Servers.WaitFor("[mail]"));
         }
 
         [Fact]
@@ -75,6 +80,7 @@ namespace Welradex.Tests
             string screen = Steps("click privacymenuitem");
             Assert.StartsWith("== PolicyActivity", screen);
             Assert.Contains("WebView policyWebView https://app.example/privacy-policy/", screen);
+            Assert.StartsWith("== AboutUsActivity", Steps("start CustomTopBarActivity", "click menu_bar", "menu 3"));
         }
 
         [Fact]

@@ -6,6 +6,7 @@ using Welradex.Droid;
 using Welradex.Droid.DB_Models;
 using Welradex.Droid.ParseClasses.Models;
 using Xunit;
+using static Welradex.Tests.AppStrings;
 
 namespace Welradex.Tests
 {
@@ -51,17 +52,23 @@ namespace Welradex.Tests
             string item = NewItem("أثاث");
             new OffersItem().addItemOffer(new OffersItem { itemId = item, driverId = "driver0001", price = 150, comments = "أوصلها غدا" });
             new OffersItem().addItemOffer(new OffersItem { itemId = item, driverId = "driver0002", price = 120, isApproved = true });
+            new OffersItem().addItemOffer(new OffersItem { itemId = item, driverId = "gone000001", price = 90, isApproved = true });
             Request("item", item, "أثاث");
 
             Assert.Contains("0: TextView name \"أثاث\" | TextView fromSpinner \"جدة\" | TextView toSpinner \"مكة المكرمة\"", MyRequests());
             string screen = Steps("pick ItemsListView 0");
             Assert.Contains("0: ImageView offerIcon (drawable rider_mark) | TextView priceTxt \"150\" | TextView driverInforTxt \"خالد العتيبي\"", screen);
             Assert.Contains("1: ImageView offerIcon (drawable check) | TextView priceTxt \"120\" | TextView driverInforTxt \"سعد القحطاني\"", screen);
+            // the approved offer of a driver who is gone opens nothing
+            Assert.Contains("2: ImageView offerIcon (drawable check) | TextView priceTxt \"90\" | TextView driverInforTxt \"\"", screen);
+            screen = Steps("pick offersListView 2");
+            Assert.DoesNotContain("crash", screen);
+            Assert.DoesNotContain("dialog:", screen);
             Assert.Contains("dialog: [تفاصيل العرض، هل تقبله؟] \"أوصلها غدا\"", Steps("pick offersListView 0"));
 
             screen = Steps("dialog positive");
             Assert.Contains("toast: تم قبول العرض", screen);
-            Assert.Contains("dialog: [معلومات السائق] \"خالد العتيبي\\n 0501234567\"", screen);
+            Assert.Contains("dialog: [معلومات السائق] \"خالد العتيبي\\n 0501234567\" (positive: " + S("chatDriver") + ") (negative: " + S("callDriver") + ")", screen);
             Assert.Contains("sent to another app: android.intent.action.VIEW tel:+966501234567", Steps("dialog negative"));
             Eventually(() => !new OffersItem().getOffersForItem(item).Single(o => o.driverId == "driver0002").isApproved);
             // an approved offer opens the driver's dialog straight away
@@ -88,10 +95,36 @@ namespace Welradex.Tests
             Eventually(() => new OffersItem().getOffersForItem(item).Count == 1 && Row("Item", item).Get<int>("status") == 1);
             Assert.Equal("driver0002", new OffersItem().getOffersForItem(item).Single().driverId);
             Assert.Equal(120, Row("Item", item).Get<int>("price"));
+            Assert.Contains("العمولة : 18", Servers.WaitFor("tag objectId = driver0002"));
             Assert.Equal(1, new RequestCoreData().getItemsRequestsData().Single().status);
             screen = Steps("start MyRequestsActivity", "pick ItemsListView 0");
             Assert.StartsWith("== MyRequestsActivity", screen);
             Assert.Contains("toast: تم إنهاء الطلب بنجاح سابقا", screen);
+        }
+
+        [Fact]
+        public void Done_before_an_offer_is_accepted_asks_for_one_and_changes_nothing()
+        {
+            string item = NewItem("أثاث");
+            new OffersItem().addItemOffer(new OffersItem { itemId = item, driverId = "driver0001", price = 150 });
+            Request("item", item, "أثاث");
+            string rider = NewRider("فهد");
+            new OffersRider().addRiderOffer(new OffersRider { riderId = rider, driverId = "driver0001", price = 200 });
+            Request("rider", rider, "فهد");
+            MyRequests();
+
+            string screen = Steps("pick ItemsListView 0", "click succeedBtn");
+            Assert.StartsWith("== MyItemRequestDetailsActivity", screen);
+            Assert.Contains("toast: " + S("acceptOfferFirst"), screen);
+            screen = Steps("back", "pick RidersListView 0", "click succeedBtn");
+            Assert.StartsWith("== MyRiderRequestDetailsActivity", screen);
+            Assert.Contains("toast: " + S("acceptOfferFirst"), screen);
+
+            Assert.Single(new OffersItem().getOffersForItem(item));
+            Assert.Equal(0, Row("Item", item).Get<int>("status"));
+            Assert.Single(new OffersRider().getOffersForRider(rider));
+            Assert.Equal(0, Row("Rider", rider).Get<int>("status"));
+            Assert.Empty(ParseObject.GetQuery("RiderHistory").FindAsync().Result);
         }
 
         [Fact]
@@ -124,7 +157,7 @@ namespace Welradex.Tests
             Assert.Contains("TextView name \"فهد\" | TextView fromSpinner \"جدة\"", MyRequests());
             Assert.Contains("TextView priceTxt \"200\" | TextView driverInforTxt \"خالد العتيبي\"", Steps("pick RidersListView 0"));
             string screen = Steps("pick offersListView 0", "dialog positive");
-            Assert.Contains("dialog: [معلومات السائق] \"خالد العتيبي\\n 0501234567\"", screen);
+            Assert.Contains("dialog: [معلومات السائق] \"خالد العتيبي\\n 0501234567\" (positive: " + S("chatDriver") + ") (negative: " + S("callDriver") + ")", screen);
             Assert.Contains("tel:+966501234567", Steps("dialog negative"));
             Eventually(() => new OffersRider().getOffersForRider(rider).Any(o => o.isApproved));
 
@@ -169,11 +202,11 @@ namespace Welradex.Tests
             return home;
         }
 
-        string Offer(string price)
+        string Offer(string price, bool sent = true)
         {
             Steps("pick requestsList 0", "type userInput " + price, "type offerComment غدا");
             string screen = Steps("dialog positive");
-            Assert.Contains("dialog: [Welradex] \"تم إرسال عرضك للعميل بنجاح\"", screen);
+            Assert.Contains(sent ? "dialog: [Welradex] \"تم إرسال عرضك للعميل بنجاح\"" : "dialog: [Welradex] \"تعذر إرسال عرضك", screen);
             return Steps("dialog neutral");
         }
 
@@ -195,7 +228,8 @@ namespace Welradex.Tests
             Assert.Contains("EditText userInput", Steps("pick requestsList 0"));
             Steps("back");
 
-            foreach (string price in new[] { "10", "٢٠٠٠", "١١", "1999" }) Offer(price);
+            foreach (string price in new[] { "10", "٢٠٠٠", "" }) Offer(price, sent: false);
+            foreach (string price in new[] { "١١", "1999" }) Offer(price);
             var offers = new OffersItem().getOffersForItem(item);
             Assert.Equal(new[] { 11, 1999 }, offers.Select(o => o.price));
             Assert.All(offers, o => Assert.Equal(new DriverCoreData().getCoreDriver().objectID, o.driverId));
@@ -213,7 +247,7 @@ namespace Welradex.Tests
             Assert.Contains("ListView requestsList (1 rows)", screen);
             Assert.Contains("TextView itemType \"فهد\" | TextView itemFromWay \"مكة المكرمة\"", screen);
 
-            Offer("١٠");
+            Offer("١٠", sent: false);
             Offer("١١");
             Assert.Equal(11, new OffersRider().getOffersForRider(rider).Single().price);
             Assert.Single(Servers.Log, l => l.StartsWith("[push]") && l.Contains("rider = r533333333"));

@@ -95,6 +95,9 @@ namespace Welradex.Tests
             Assert.StartsWith("== QuickSearchActivity", screen);
             Assert.Contains("Button fromCityBtn \"الرياض\"", screen);
             Assert.Contains(S("chooseCities"), screen);
+
+            Assert.Contains("ListView citiesList (1 rows)", Steps("dialog positive", "click toCityBtn", "type cities_searchtxt الدمام"));
+            Assert.DoesNotContain("ListView citiesList (1 rows)", Steps("type cities_searchtxt"));
         }
 
         [Fact]
@@ -108,6 +111,26 @@ namespace Welradex.Tests
             Assert.Contains("TextView Trip_Date \"" + Hijri(SeededTrip().date) + "\" | TextView Trip_Price \"120\"", screen);
             Assert.DoesNotContain("dialog:", screen);
             Assert.Contains("driver1.png", Servers.WaitFor("[image]"));
+        }
+
+        [Fact]
+        public void SearchResult_shows_the_pictures_it_can_get_and_a_trip_without_its_driver_does_not_open()
+        {
+            var noPicture = new Driver().getDriverById("driver0001");
+            noPicture.userImageName = "gone.png";
+            noPicture.editDriver(noPicture);
+            foreach (string driverId in new[] { "driver0001", "gone000001" })
+            {
+                var trip = new Trip { driverId = driverId, from = 1, to = 5, fromZone = 1, toZone = 4, price = 70, status = 1, date = DateTime.Now.AddHours(8) };
+                trip.addNewTrip(trip);
+            }
+
+            string screen = Search(0, 4);
+            Assert.Contains("ListView resultList (3 rows)", screen);
+            Assert.Contains("CircleImageView Trip_DriverImage (bitmap ", screen);
+            screen = Steps("pick resultList 2");
+            Assert.StartsWith("== SearchResultListActivity", screen);
+            Assert.DoesNotContain("crash", screen);
         }
 
         [Fact]
@@ -134,6 +157,18 @@ namespace Welradex.Tests
 
             Assert.StartsWith("== AddItemActivity", Steps("click quickSearchBtn", "dialog negative"));
             Assert.Contains("الرياض -> جدة", Servers.WaitFor("[mail]"));
+        }
+
+        [Fact]
+        public void Requests_after_no_results_reach_each_zone_driver_once_and_the_citys_drivers()
+        {
+            Search(0, 1); // Riyadh to Jeddah
+            Steps("dialog negative", "type addItemOwnerName Ali", "type addItemOwnerMobile 0512345678", "type addItemType كتب", "click addItemBtn");
+            Assert.Single(Servers.Log, l => l.StartsWith("[push]") && l.Contains("objectId = driver0002"));
+
+            Steps("start QuickSearchActivity", "click quickSearchBtn", "dialog positive", "type addRiderName Ali",
+                "type addRiderMobile 0512345678", "type addRiderAge 3", "click addRiderBtn");
+            Assert.Contains("اسم الراكب:Ali", Servers.WaitFor("tag city = c1"));
         }
 
         [Fact]
@@ -197,24 +232,24 @@ namespace Welradex.Tests
         public void AddRider_saves_the_rider_counts_him_records_the_request_and_tells_the_driver()
         {
             OpenSeededTrip();
-            string screen = Steps("click TD__ReserveShipmentBtn", "type addRiderName Ali", "type addRiderMobile 0512345678",
+            string screen = Steps("click TD__ReserveShipmentBtn", "type addRiderName Ali \"Abu Fahd\"", "type addRiderMobile 0512345678",
                 "type addRiderAge 2", "click addRiderBtn");
             Assert.Contains(S("rider_added"), screen);
 
             var rider = new Rider().getRidersForTrip("trip000001").Single();
-            Assert.Equal(("Ali", 512345678, 2), (rider.name, rider.mobile, rider.age));
+            Assert.Equal(("Ali \"Abu Fahd\"", 512345678, 2), (rider.name, rider.mobile, rider.age));
             Assert.Contains("TextView reservationNumberView \"" + rider.reservationNumber + "\"", screen);
             Assert.Contains("Button CallDriverBtn3", screen);
             Assert.Contains("Button ChatDriverBtn3", screen);
             Assert.Equal(1, SeededTrip().addedRidersCounter);
             var request = new RequestCoreData().getRidersRequestsData().Single();
-            Assert.Equal((rider.objectId, "Ali", "rider", 1, 5), (request.objectId, request.name, request.type, request.from, request.to));
+            Assert.Equal((rider.objectId, rider.name, "rider", 1, 5), (request.objectId, request.name, request.type, request.from, request.to));
 
             string sms = Servers.WaitFor("[sms]");
             Assert.Contains("966551234567", sms);
             Assert.Contains("Ali", sms);
             Assert.Contains("0512345678", sms);
-            Assert.Contains("Ali", Servers.WaitFor("tag mobile = m551234567"));
+            Assert.Contains("اسم الراكب:Ali \"Abu Fahd\" /  جوال الراكب : 0512345678", Servers.WaitFor("tag mobile = m551234567"));
         }
 
         [Fact]
@@ -229,6 +264,7 @@ namespace Welradex.Tests
             var item = new Item().getItemById(request.objectId);
             Assert.Equal(("trip000001", "Ali", 512345678), (item.tripId, item.ownerName, item.ownerMobile));
             Assert.Equal(1, SeededTrip().numberOfItems);
+            Assert.Equal(request.objectId, AddItemActivity.item.objectId);
 
             Assert.Contains(S("already_has_item_on_this_drop_off"), Steps(new[] { "dialog positive", "back", "click TD__JoinShipment" }.Concat(fill).ToArray()));
             Assert.Equal(1, SeededTrip().numberOfItems);

@@ -135,7 +135,7 @@ namespace Welradex.Droid
                                     if (IfAddedObjectId != "")
                                     {
                                         isAdded = true;
-                                        item.objectId = IfAddedObjectId;
+                                        i.objectId = IfAddedObjectId;
                                     }
 
 
@@ -183,8 +183,6 @@ namespace Welradex.Droid
                                 ContactsContainer1.AddView(afterAddingItemBtn);
                                 this.sendSMS();
                             }
-                            else
-                                NotifyDriverGoingToThisDistination();
 
                             Welradex.Droid.DB_Models.Requests request = new Welradex.Droid.DB_Models.Requests();
                             request.objectId = IfAddedObjectId;

@@ -125,7 +125,7 @@ namespace Welradex.Droid
                                 if (IfAddedObjectId != "")
                                 {
                                     isAdded = true;
-                                    rider.objectId = IfAddedObjectId;
+                                    r.objectId = IfAddedObjectId;
                                 }
 
 

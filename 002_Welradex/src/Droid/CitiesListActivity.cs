@@ -181,13 +181,14 @@ namespace Welradex.Droid
         }
 
         /// <summary>
-        /// An empty search box leaves the current filtered list in place and does not restore the
-        /// full list.
+        /// An empty search box restores the full list.
         /// </summary>
         private void du(object sender, Android.Text.TextChangedEventArgs e)
         {
             if (searchtxt.Text == "")
             {
+                filtered_citiesList = new ObservableCollection<Stations>(obsrv_citiesList);
+                citiesList1.Adapter = new CitiesListAdapter(this, filtered_citiesList);
 			}
             else
             {

@@ -156,6 +156,7 @@ namespace Welradex.Droid
             ridersCount.Text = trip.numberOfRiders.ToString();
             price.Text = trip.price.ToString();
             comments.Text = trip.comment;
+            isAccpetItems.Checked = trip.acceptItems;
         }
 
         private void updateTrip()
@@ -257,7 +258,7 @@ namespace Welradex.Droid
             }
             else
             {
-                return hasErrors;
+                return !hasErrors;
             }
         }
 

@@ -19,6 +19,7 @@ namespace Welradex.Droid
             
 
             base.OnCreate(savedInstanceState);
+            SetContentView(Resource.Layout.CustomTopBar);
 
             menuList = FindViewById<Button>(Resource.Id.menu_bar);
 

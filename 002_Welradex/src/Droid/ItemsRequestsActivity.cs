@@ -88,8 +88,9 @@ namespace Welradex.Droid
                         else
                         {
                             // The downloaded bitmap reaches the adapter through the cache, looked
-                            // up by the bare image name.
-                            Bitmap bitMap = GetImageBitmapFromUrl(URLs.ServerURL + URLs.ItemsImagsPath, item.itemImage);
+                            // up by the bare image name; one that cannot be downloaded is skipped.
+                            try { GetImageBitmapFromUrl(URLs.ServerURL + URLs.ItemsImagsPath, item.itemImage); }
+                            catch (WebException) { }
                         }
                     }
                 }
@@ -145,6 +146,7 @@ namespace Welradex.Droid
         void sendOffer(string offerPrice, string offerComment)
         {
             LV.showLoading(this);
+            bool sent = false;
 
             var sendOffer = new Task(() =>
             {
@@ -159,13 +161,13 @@ namespace Welradex.Droid
                     // -32768..32767. The catch below logs the error, and nothing is saved or sent.
                     string price = val.toEnglishNumber(offerPrice);
                     offerItem.price = short.Parse(price);
-                    // Only prices from 11 to 1999 are saved. 10 and 2000 themselves are dropped
-                    // without a message.
+                    // Only prices from 11 to 1999 are saved. Otherwise the driver is told the offer
+                    // was not sent.
                     if (offerItem.price > 10 && offerItem.price < 2000)
                     {
                         offerItem.comments = offerComment;
                         offerItem.isApproved = false;
-                        offerItem.addItemOffer(offerItem);
+                        sent = offerItem.addItemOffer(offerItem);
 
                         // send push notification to system
                         SendPushNotifications sendPublicNotify = new SendPushNotifications();
@@ -183,7 +185,7 @@ namespace Welradex.Droid
                 LV.HideLoading();
                 AlertDialog.Builder alertBuilder = new AlertDialog.Builder(this);
                 alertBuilder.SetTitle(GetString(Resource.String.app_name));
-                alertBuilder.SetMessage("تم إرسال عرضك للعميل بنجاح");
+                alertBuilder.SetMessage(sent ? "تم إرسال عرضك للعميل بنجاح" : "تعذر إرسال عرضك، أدخل سعرا من 11 إلى 1999");
                 alertBuilder.SetNeutralButton("تم", delegate
                 {
                 });
@@ -266,7 +268,7 @@ namespace Welradex.Droid
                 itemToWay.Text = SCD.getCityName(request.to);
 
                 // The cache lookup throws KeyNotFoundException when no picture was stored for the
-                // name. The catch keeps the text fields bound.
+                // name. The catch keeps the text fields bound and shows the default picture.
                 if (request.itemImage != "")
                 {
                     try
@@ -276,6 +278,7 @@ namespace Welradex.Droid
                     catch(Exception eximg)
                     {
                         Console.WriteLine(eximg.Message);
+                        itemImage.SetImageResource(Resource.Drawable.default_cargo);
                     }
                 }
                 else

@@ -59,7 +59,8 @@ namespace Welradex.Droid
                     Task task = new Task(() =>
                     {
 
-                        System.Threading.Tasks.Task.Delay(10);
+                        System.Threading.Tasks.Task.Delay(10).Wait();
+                        isLoggedIn = false;
 
 
                         try
@@ -80,6 +81,7 @@ namespace Welradex.Droid
                         {
                             var massage = e.Message;
                             System.Diagnostics.Debug.WriteLine(massage);
+                            ParseUser.LogOut();
 
 
                         }
@@ -132,7 +134,7 @@ namespace Welradex.Droid
                 Users user = new Users();
                 user.objectId = ParseUser.CurrentUser.ObjectId;
                 user.userName = ParseUser.CurrentUser.Username;
-                user.password = password.Text;
+                user.password = "";
                 user.isDriver = ParseUser.CurrentUser.Get<bool>("isDriver");
                 var mail = ParseUser.CurrentUser.Email;
                 user.email = mail != null ? mail.ToString() : "";
@@ -194,7 +196,7 @@ namespace Welradex.Droid
         }
         private bool checkFields() {
 
-            if (userName.Text == null || password.Text == null)
+            if (string.IsNullOrEmpty(userName.Text) || string.IsNullOrEmpty(password.Text))
             {
                 this.showAlert(GetString(Resource.String.signInEmpt));
                 return false;

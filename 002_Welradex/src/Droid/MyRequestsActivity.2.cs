@@ -100,8 +100,9 @@ namespace Welradex.Droid
             workerTask.ContinueWith((t) =>
             {
                 // Runs on the UI thread through FromCurrentSynchronizationContext, as a ListView
-                // adapter must be set there; it runs even if the fetch threw, then showing what
-                // the lists held.
+                // adapter must be set there; it runs even if the fetch threw, then telling so over
+                // what the lists held.
+                if (t.IsFaulted) Toast.MakeText(this, GetString(Resource.String.e_InternetConnection), ToastLength.Long).Show();
                 offersListView.Adapter = new OfferAdapter_Item(this, offersList, driversList);
                 LV.HideLoading();
             }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -120,8 +121,8 @@ namespace Welradex.Droid
                 driversIds.Add(offer.driverId);
             }
 
-            // Every later lookup by driver id calls First() on this list, so a driver missing from
-            // it throws there.
+            // Accepting an offer looks its driver up with First() on this list, so a driver missing
+            // from it throws there.
             driversList = driver.getDriversByUserIds(driversIds);
 
             System.Console.Error.Write(offersList.Count);
@@ -146,10 +147,15 @@ namespace Welradex.Droid
         /// <summary>
         /// Marks the request done: status 1 locally and on the item, deletes every offer not
         /// approved, copies the approved offer's price onto the item and sends a payment
-        /// notification to that driver.
+        /// notification to that driver. With no approved offer it asks to accept one first.
         /// </summary>
         void SuccessBtn_Click(object sender, EventArgs e)
         {
+            if (!offersList.Any(o => o.isApproved))
+            {
+                Toast.MakeText(this, GetString(Resource.String.acceptOfferFirst), ToastLength.Long).Show();
+                return;
+            }
             Task workerTask = new Task(() =>
             {
                 item.status = 1;
@@ -163,8 +169,7 @@ namespace Welradex.Droid
                 OffersItem theOffer = new OffersItem();
                 foreach (var offer in offersList)
                 {
-                    // Only the approved offer survives; with no approved offer, theOffer stays a
-                    // new empty OffersItem and its price is written onto the item.
+                    // Only the approved offer survives, and its price is written onto the item.
                     if (!offer.isApproved)
                     {
                         offer.deleteOffer(offer.objectId);
@@ -197,17 +202,19 @@ namespace Welradex.Droid
             //
             workerTask.ContinueWith((t) =>
             {
+                if (t.IsFaulted)
+                {
+                    Toast.MakeText(this, GetString(Resource.String.e_InternetConnection), ToastLength.Long).Show();
+                    return;
+                }
+                Toast.MakeText(this, GetString(Resource.String.itemSuccessedMessage), ToastLength.Long).Show();
+                Intent openForgetPass = new Intent(this, typeof(MyRequestsActivity));
+                this.StartActivity(openForgetPass);
             }, TaskScheduler.FromCurrentSynchronizationContext());
 
             // Get the async operation going.
             //
             workerTask.Start();
-
-            // Runs as soon as the task starts, without waiting for it, so the toast and the move
-            // to the list screen can come before the updates finish.
-            Toast.MakeText(this, GetString(Resource.String.itemSuccessedMessage), ToastLength.Long).Show();
-            Intent openForgetPass = new Intent(this, typeof(MyRequestsActivity));
-            this.StartActivity(openForgetPass);
         }
 
         /// <summary>
@@ -232,12 +239,16 @@ namespace Welradex.Droid
                 item.editeItem(item);
             });
 
-            // Unlike the done button, this waits for the background work before leaving the
-            // screen.
+            // This waits for the background work before leaving the screen.
             workerTask.ContinueWith((t) =>
             {
-                Toast.MakeText(this, GetString(Resource.String.itemDeleteMessage), ToastLength.Long).Show();
                 LV.HideLoading();
+                if (t.IsFaulted)
+                {
+                    Toast.MakeText(this, GetString(Resource.String.e_InternetConnection), ToastLength.Long).Show();
+                    return;
+                }
+                Toast.MakeText(this, GetString(Resource.String.itemDeleteMessage), ToastLength.Long).Show();
                 Intent openForgetPass = new Intent(this, typeof(MyRequestsActivity));
                 this.StartActivity(openForgetPass);
             }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -262,7 +273,6 @@ namespace Welradex.Droid
             });
             alert.SetPositiveButton(GetString(Resource.String.yes), (c, e) =>
             {
-                Toast.MakeText(this, GetString(Resource.String.offerUpdatedMessage), ToastLength.Long).Show();
                 // The accept runs in the background, while the contact dialog that follows uses
                 // only the local driver list and does not wait for it.
                 AfterAcceptingOfferUpdates(offer);
@@ -280,8 +290,8 @@ namespace Welradex.Droid
         {
             Task workerTask = new Task(() =>
             {
-                // First() throws when the driver is not in driversList; the exception stays in the
-                // task and no notification or update is sent.
+                // First() throws when the driver is not in driversList; then no notification or
+                // update is sent, and the continuation says so instead of the accepted toast.
                 Driver theDriver = driversList.Where(x => x.objectId == offer.driverId).First();
                 SPN.AcceptedOfferItemDriverNotification(offer, item, theDriver);
                 offer.isApproved = true;
@@ -307,6 +317,7 @@ namespace Welradex.Droid
             //
             workerTask.ContinueWith((t) =>
             {
+                Toast.MakeText(this, GetString(t.IsFaulted ? Resource.String.e_InternetConnection : Resource.String.offerUpdatedMessage), ToastLength.Long).Show();
             }, TaskScheduler.FromCurrentSynchronizationContext());
 
             // Get the async operation going.
@@ -317,20 +328,20 @@ namespace Welradex.Droid
         void showDriverInfor(string driverId)
         {
             var driver = new Driver();
-            driver = driversList.Where(x => x.objectId == driverId).First();
+            driver = driversList.Where(x => x.objectId == driverId).FirstOrDefault();
+            if (driver == null) return;
 
             var alert = new Android.App.AlertDialog.Builder(this);
             alert.SetTitle(GetString(Resource.String.driverInfor));
             // The " 0" adds a leading zero to the number for display, while calls and chats put
             // +966 in front of it.
             alert.SetMessage(driver.fullName + "\n 0" + driver.mobile);
-            // The negative button places a call and the positive button opens the chat; the button
-            // labels come from cancel and upload.
-            alert.SetNegativeButton(GetString(Resource.String.cancel), (c, e) =>
+            // The negative button places a call and the positive button opens the chat.
+            alert.SetNegativeButton(GetString(Resource.String.callDriver), (c, e) =>
             {
                 CallDriver(driver.mobile.ToString());
             });
-            alert.SetPositiveButton(GetString(Resource.String.upload), (c, e) =>
+            alert.SetPositiveButton(GetString(Resource.String.chatDriver), (c, e) =>
             {
                 ChatDriver(driver.mobile.ToString());
             });
@@ -407,9 +418,8 @@ namespace Welradex.Droid
                 ImageView offerIcon = view.FindViewById<ImageView>(Resource.Id.offerIcon);
 
                 priceTxt.Text = thisOffer.price.ToString();
-                // A driver missing from the list makes First() throw; the catch returns the row
-                // without resetting it, so a reused view keeps another row's text.
-                driverInforTxt.Text = drivers.Where(x => x.objectId == thisOffer.driverId).First().fullName;
+                // A driver missing from the list leaves the name empty.
+                driverInforTxt.Text = drivers.Where(x => x.objectId == thisOffer.driverId).FirstOrDefault()?.fullName ?? "";
                 if (thisOffer.isApproved)
                 {
                     offerIcon.SetImageResource(Resource.Drawable.check);
@@ -522,6 +532,7 @@ namespace Welradex.Droid
 
             workerTask.ContinueWith((t) =>
             {
+                if (t.IsFaulted) Toast.MakeText(this, GetString(Resource.String.e_InternetConnection), ToastLength.Long).Show();
                 offersListView.Adapter = new OfferAdapter_Rider(this, offersList, driversList);
                 LV.HideLoading();
             }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -556,6 +567,11 @@ namespace Welradex.Droid
 
         void SuccessBtn_Click(object sender, EventArgs e)
         {
+            if (!offersList.Any(o => o.isApproved))
+            {
+                Toast.MakeText(this, GetString(Resource.String.acceptOfferFirst), ToastLength.Long).Show();
+                return;
+            }
             Task workerTask = new Task(() =>
             {
                 rider.status = 1;
@@ -604,15 +620,19 @@ namespace Welradex.Droid
             //
             workerTask.ContinueWith((t) =>
             {
+                if (t.IsFaulted)
+                {
+                    Toast.MakeText(this, GetString(Resource.String.e_InternetConnection), ToastLength.Long).Show();
+                    return;
+                }
+                Toast.MakeText(this, GetString(Resource.String.itemSuccessedMessage), ToastLength.Long).Show();
+                Intent openForgetPass = new Intent(this, typeof(MyRequestsActivity));
+                this.StartActivity(openForgetPass);
             }, TaskScheduler.FromCurrentSynchronizationContext());
 
             // Get the async operation going.
             //
             workerTask.Start();
-
-            Toast.MakeText(this, GetString(Resource.String.itemSuccessedMessage), ToastLength.Long).Show();
-            Intent openForgetPass = new Intent(this, typeof(MyRequestsActivity));
-            this.StartActivity(openForgetPass);
         }
 
         void DeleteBtn_Click(object sender, EventArgs e)
@@ -641,18 +661,19 @@ namespace Welradex.Droid
             //
             workerTask.ContinueWith((t) =>
             {
-              
+                if (t.IsFaulted)
+                {
+                    Toast.MakeText(this, GetString(Resource.String.e_InternetConnection), ToastLength.Long).Show();
+                    return;
+                }
+                Toast.MakeText(this, GetString(Resource.String.itemDeleteMessage), ToastLength.Long).Show();
+                Intent openForgetPass = new Intent(this, typeof(MyRequestsActivity));
+                this.StartActivity(openForgetPass);
             }, TaskScheduler.FromCurrentSynchronizationContext());
 
             // Get the async operation going.
             //
             workerTask.Start();
-
-            // Shown before the background delete finishes, unlike the parcel version, which waits
-            // for it.
-            Toast.MakeText(this, GetString(Resource.String.itemDeleteMessage), ToastLength.Long).Show();
-            Intent openForgetPass = new Intent(this, typeof(MyRequestsActivity));
-            this.StartActivity(openForgetPass);
         }
 
         void showOfferAlert(int position)
@@ -669,7 +690,6 @@ namespace Welradex.Droid
             });
             alert.SetPositiveButton(GetString(Resource.String.yes), (c, e) =>
             {
-                Toast.MakeText(this, GetString(Resource.String.offerUpdatedMessage), ToastLength.Long).Show();
                 AfterAcceptingOfferUpdates(offer);
                 showDriverInfor(offer.driverId);
 
@@ -704,6 +724,7 @@ namespace Welradex.Droid
             //
             workerTask.ContinueWith((t) =>
             {
+                Toast.MakeText(this, GetString(t.IsFaulted ? Resource.String.e_InternetConnection : Resource.String.offerUpdatedMessage), ToastLength.Long).Show();
             }, TaskScheduler.FromCurrentSynchronizationContext());
 
             // Get the async operation going.
@@ -714,16 +735,17 @@ namespace Welradex.Droid
         void showDriverInfor(string driverId)
         {
             var driver = new Driver();
-            driver = driversList.Where(x => x.objectId == driverId).First();
+            driver = driversList.Where(x => x.objectId == driverId).FirstOrDefault();
+            if (driver == null) return;
 
             var alert = new Android.App.AlertDialog.Builder(this);
             alert.SetTitle(GetString(Resource.String.driverInfor));
             alert.SetMessage(driver.fullName + "\n 0" + driver.mobile);
-            alert.SetNegativeButton(GetString(Resource.String.cancel), (c, e) =>
+            alert.SetNegativeButton(GetString(Resource.String.callDriver), (c, e) =>
             {
                 CallDriver(driver.mobile.ToString());
             });
-            alert.SetPositiveButton(GetString(Resource.String.upload), (c, e) =>
+            alert.SetPositiveButton(GetString(Resource.String.chatDriver), (c, e) =>
             {
                 ChatDriver(driver.mobile.ToString());
             });
@@ -795,7 +817,7 @@ namespace Welradex.Droid
                 ImageView offerIcon = view.FindViewById<ImageView>(Resource.Id.offerIcon);
 
                 priceTxt.Text = thisOffer.price.ToString();
-                driverInforTxt.Text = drivers.Where(x => x.objectId == thisOffer.driverId).First().fullName;
+                driverInforTxt.Text = drivers.Where(x => x.objectId == thisOffer.driverId).FirstOrDefault()?.fullName ?? "";
                 if (thisOffer.isApproved)
                 {
                     offerIcon.SetImageResource(Resource.Drawable.check);

@@ -25,6 +25,7 @@ namespace Welradex.Droid
 
 
         bool isSignedup = false;
+        bool isTaken = false;
         protected override void OnCreate(Bundle savedInstanceState)
         {
             this.RequestWindowFeature(WindowFeatures.NoTitle);
@@ -67,7 +68,7 @@ namespace Welradex.Droid
             LV.showLoading(this);
             Task t = new Task(() =>
             {
-               Task.Delay(10);
+               Task.Delay(10).Wait();
                 try
                 {
                     //Register New User
@@ -81,6 +82,7 @@ namespace Welradex.Droid
                     Task task = user.SignUpAsync();
                     while (!task.IsCompleted) { }
                     isSignedup = (!task.IsFaulted);
+                    isTaken = task.IsFaulted && (task.Exception.InnerException as Parse.ParseException)?.Code == Parse.ParseException.ErrorCode.UsernameTaken;
                 }
                 catch (Parse.ParseException e)
                 {
@@ -98,7 +100,7 @@ namespace Welradex.Droid
                 if (!isSignedup)
                 {
                    
-                    showAlert(GetString(Resource.String.userAlreadyExists));
+                    showAlert(GetString(isTaken ? Resource.String.userAlreadyExists : Resource.String.e_InternetConnection));
                    
                 }
                 else if (isSignedup)

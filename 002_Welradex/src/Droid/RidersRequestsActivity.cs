@@ -85,8 +85,9 @@ namespace Welradex.Droid
                         else
                         {
                             // Rider pictures are fetched from the same ItemsImagsPath folder as
-                            // parcel pictures.
-                            Bitmap bitMap = GetImageBitmapFromUrl(URLs.ServerURL + URLs.ItemsImagsPath, rider.riderImage);
+                            // parcel pictures; one that cannot be downloaded is skipped.
+                            try { GetImageBitmapFromUrl(URLs.ServerURL + URLs.ItemsImagsPath, rider.riderImage); }
+                            catch (WebException) { }
                         }
                         }
                     }
@@ -139,6 +140,7 @@ namespace Welradex.Droid
         void sendOffer(string offerPrice, string offerComment)
         {
             LV.showLoading(this);
+            bool sent = false;
 
             var sendOffer = new Task(() =>
             {
@@ -150,7 +152,7 @@ namespace Welradex.Droid
 
                     Validations val = new Validations();
                     // short.Parse throws on empty or non-numeric text or values beyond the short
-                    // range. The catch logs it, and nothing is saved or sent.
+                    // range. The catch logs it, and nothing is saved or sent, which the driver is told.
                     string price = val.toEnglishNumber(offerPrice);
                     offerRider.price = short.Parse(price);
                     // Accepts 11 to 1999 only. The bounds themselves are rejected.
@@ -158,7 +160,7 @@ namespace Welradex.Droid
                     {
                         offerRider.comments = offerComment;
                         offerRider.isApproved = false;
-                        offerRider.addRiderOffer(offerRider);
+                        sent = offerRider.addRiderOffer(offerRider);
 
                         // send push notification to system
                         SendPushNotifications sendPublicNotify = new SendPushNotifications();
@@ -175,7 +177,7 @@ namespace Welradex.Droid
                 LV.HideLoading();
                 AlertDialog.Builder alertBuilder = new AlertDialog.Builder(this);
                 alertBuilder.SetTitle(GetString(Resource.String.app_name));
-                alertBuilder.SetMessage("تم إرسال عرضك للعميل بنجاح");
+                alertBuilder.SetMessage(sent ? "تم إرسال عرضك للعميل بنجاح" : "تعذر إرسال عرضك، أدخل سعرا من 11 إلى 1999");
                 alertBuilder.SetNeutralButton("تم", delegate
                 {
                 });
@@ -245,7 +247,7 @@ namespace Welradex.Droid
                 riderToWay.Text = SCD.getCityName(request.to);
 
                 // The lookup throws when no picture was cached for the name. The catch keeps the
-                // row's text bound.
+                // row's text bound and shows the default picture.
                 if (request.riderImage != "")
                 {
                     try
@@ -255,6 +257,7 @@ namespace Welradex.Droid
                     catch (Exception eximg)
                     {
                         Console.WriteLine(eximg.Message);
+                        riderImage.SetImageResource(Resource.Drawable.default_user);
                     }
                 }
                 else

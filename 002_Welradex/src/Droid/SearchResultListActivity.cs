@@ -28,7 +28,7 @@ namespace Welradex.Droid
 
         /// <summary>
         /// These static values are set before the activity starts. If any of them is still 0,
-        /// QuickSearch opens, but loading continues with those values.
+        /// QuickSearch opens instead of the search.
         /// </summary>
         public static int from = 0;
         public static int to = 0;
@@ -121,12 +121,11 @@ namespace Welradex.Droid
             mAdView.LoadAd(adRequest);
 
 
-            // The search below still runs after this redirect, so a zero value reaches the trip
-            // query.
             if (from == 0 || to == 0 || interval == 0)
             {
                 var QuickSearch = new Intent(this, typeof(QuickSearchActivity));
                 this.StartActivity(QuickSearch);
+                return;
 
             }
 
@@ -167,6 +166,7 @@ namespace Welradex.Droid
                 {
                     // Avatars are downloaded on this background thread and put into the shared
                     // cache, so the adapter can read ImagesController.UsersImages synchronously.
+                    // One that cannot be downloaded is skipped.
                     if (x.userImageName != "")
                     {
                         if (ImagesController.UsersImages.ContainsKey(x.userImageName))
@@ -175,7 +175,8 @@ namespace Welradex.Droid
                         }
                         else
                         {
-                            Bitmap bmp = GetImageBitmapFromUrl(URLs.ServerURL + URLs.UserImagsPath, x.userImageName);
+                            try { GetImageBitmapFromUrl(URLs.ServerURL + URLs.UserImagsPath, x.userImageName); }
+                            catch (WebException) { }
                         }
                     }
                 }
@@ -186,8 +187,12 @@ namespace Welradex.Droid
             getTripsTask.ContinueWith(t =>
             {
 
+                if (t.IsFaulted)
+                {
+                    Toast.MakeText(this, GetString(Resource.String.e_InternetConnection), ToastLength.Long).Show();
+                }
                 // The & evaluates both sides, with the same result here as &&.
-                if (tripsList.Count() > 0 & isZoneSearch)
+                else if (tripsList.Count() > 0 & isZoneSearch)
                 {
                     Toast.MakeText(this, GetString(Resource.String.res_zone), ToastLength.Long).Show();
                     // 1 asks about zone results and 0 about no results. Both dialogs offer to post
@@ -351,8 +356,9 @@ namespace Welradex.Droid
             if (e != null)
             {
 				Trip SelectedTrip = FilteredTrips1[e.Position];
-				// First() throws if the trip's driverId is missing from driversList.
-				Driver d = driversList.Where(x => x.objectId == SelectedTrip.driverId).First();
+				// A trip whose driver is missing from driversList does not open.
+				Driver d = driversList.Where(x => x.objectId == SelectedTrip.driverId).FirstOrDefault();
+				if (d == null) return;
 
 				// Trip details read the trip and driver from static fields instead of intent
 				// extras.
@@ -363,7 +369,7 @@ namespace Welradex.Droid
 
                 this.StartActivity(tripDetails);
 
-                OverridePendingTransition(2131034123, 2131034128);
+                OverridePendingTransition(Resource.Animation.InLeft, Resource.Animation.OutRight);
 
             }
             else
@@ -373,13 +379,14 @@ namespace Welradex.Droid
         }
 
         /// <summary>
-        /// The lists are cleared on back so a later search does not show stale trips or drivers.
+        /// The lists are replaced on back so a later search does not show stale trips or drivers,
+        /// while a search still running keeps its own.
         /// </summary>
         public override void OnBackPressed()
         {
-            driversList.Clear();
-            tripsList.Clear();
-            driversIDs.Clear();
+            driversList = new List<Driver>();
+            tripsList = new List<Trip>();
+            driversIDs = new List<string>();
             base.OnBackPressed();
         }
 
@@ -418,8 +425,8 @@ namespace Welradex.Droid
         }
 
         /// <summary>
-        /// Any failure while binding a row, such as a missing driver, a missing Star drawable or an
-        /// uncached avatar, is logged and the row stays partly filled.
+        /// Any failure while binding a row, such as a missing driver or a missing Star drawable, is
+        /// logged and the row stays partly filled.
         /// </summary>
         public override View GetView(int position, View convertView,
                                     ViewGroup parent)
@@ -461,18 +468,18 @@ namespace Welradex.Droid
                 trip_rating.SetImageResource(imagePath);
 
 
-                if (driverItem.userImageName != "")
+                if (driverItem.userImageName != "" && ImagesController.UsersImages.ContainsKey(driverItem.userImageName))
                 {
-                    // This relies on the avatar prefetched during the search. A name missing from
-                    // the cache throws and skips the rest of the row.
+                    // This relies on the avatar prefetched during the search; without it the
+                    // default avatar stays.
                     driverImage.SetImageBitmap(ImagesController.UsersImages[driverItem.userImageName]);
                     System.Console.Write("Image for -> "+driverItem.userImageName);
                     driverImage.BorderColor = (int)Color.Gray;
                     driverImage.BorderWidth = 2;
                 }
 
-                // No else clause resets the accept-items icon, so a recycled row can keep the icon
-                // from an earlier trip.
+                // The else clause clears the accept-items icon, so a recycled row does not keep the
+                // icon from an earlier trip.
                 if (tripItem.acceptItems == true)
                 {
                     string imageName2 = "AcceptItems";
@@ -482,7 +489,7 @@ namespace Welradex.Droid
                 }
                 else
                 {
-
+                    isAcceptItems.SetImageBitmap(null);
                 }
 
                 // Every bind, including a recycled row, slides in from 500 px to the left over 400

@@ -31,6 +31,12 @@ namespace Welradex.Droid
         {
         }
 
+        // text put inside a JSON string: quotes, backslashes and line breaks escaped
+        static string Json(string text)
+        {
+            return System.Web.HttpUtility.JavaScriptStringEncode(text);
+        }
+
 
 
         //========================================================== Item send push notifications ======================================================
@@ -57,8 +63,8 @@ namespace Welradex.Droid
                 var notificationText = content;
 
                 var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
-                                                                        + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\"," + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + "\"},"
-                                                                        + "\"headings\": {\"en\":  \" " + heading + " \" , \"ar\":  \" " + heading + " \" },"
+                                                                        + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\"," + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + "\"},"
+                                                                        + "\"headings\": {\"en\":  \" " + Json(heading) + " \" , \"ar\":  \" " + Json(heading) + " \" },"
                                                                         + "\"filters\": [{\"field\": \"tag\", \"key\": \"mobile\", \"relation\": \"=\", \"value\": \"m" + driver.mobile + "\"}]" + "}");
                 OneSignal.SendTag("item", "i" + item.ownerMobile);
                 SendNotification(byteArray);
@@ -79,8 +85,8 @@ namespace Welradex.Droid
             var notificationText = content;
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
-                                                               + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\"," + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + "\"},"
-                                                               + "\"headings\": {\"en\":  \" " + heading + " \" , \"ar\":  \" " + heading + " \" },"
+                                                               + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\"," + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + "\"},"
+                                                               + "\"headings\": {\"en\":  \" " + Json(heading) + " \" , \"ar\":  \" " + Json(heading) + " \" },"
                                                                + "\"included_segments\": [\"Managers\" , \"ItemAdmins\" ]" + "}");
 
             SendNotification(byteArray);
@@ -99,8 +105,8 @@ namespace Welradex.Droid
             var notificationText = content;
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
-                                                               + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\"," + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + "\"},"
-                                                               + "\"headings\": {\"en\":  \" " + heading + " \" , \"ar\":  \" " + heading + " \" },"
+                                                               + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\"," + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + "\"},"
+                                                               + "\"headings\": {\"en\":  \" " + Json(heading) + " \" , \"ar\":  \" " + Json(heading) + " \" },"
                                                                + "\"included_segments\": [\"Managers\" , \"ItemAdmins\" ]" + "}");
 
             SendNotification(byteArray);
@@ -132,8 +138,8 @@ namespace Welradex.Droid
           
                         var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                                                 + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                                                                + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                                                                                + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"},"
+                                                                                + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                                                                                + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"},"
                                                                                 + "\"filters\": [{\"field\": \"tag\", \"key\": \"mobile\", \"relation\": \"=\", \"value\": \"m" + driver.mobile + "\" },"
                                                                                                 + "{\"operator\": \"OR\"},"
                                                                                                 + "{\"field\": \"tag\", \"key\": \"objectId\", \"relation\": \"=\", \"value\": \"" + driver.objectId + "\"}]"
@@ -162,8 +168,8 @@ namespace Welradex.Droid
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                    + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                                   + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                                                   + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"}," + "\"included_segments\": [\"Managers\" , \"OffersAdmins\"]" + "}");
+                                                   + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                                                   + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"}," + "\"included_segments\": [\"Managers\" , \"OffersAdmins\"]" + "}");
 
             SendNotification(byteArray);
         }
@@ -186,8 +192,8 @@ namespace Welradex.Droid
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                    + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                                   + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                                                   + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"}," + "\"included_segments\": [\"Managers\" , \"OffersAdmins\"]" + "}");
+                                                   + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                                                   + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"}," + "\"included_segments\": [\"Managers\" , \"OffersAdmins\"]" + "}");
 
             SendNotification(byteArray);
         }
@@ -211,8 +217,8 @@ namespace Welradex.Droid
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                     + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                    + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + "\"},"
-                                    + "\"headings\": {\"en\":  \" " + heading + " \" , \"ar\":  \" " + heading + " \" },"
+                                    + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + "\"},"
+                                    + "\"headings\": {\"en\":  \" " + Json(heading) + " \" , \"ar\":  \" " + Json(heading) + " \" },"
                                     + "\"filters\": [{\"field\": \"tag\", \"key\": \"mobile\", \"relation\": \"=\", \"value\": \"m" + Mobile + "\" },"
                                                      + "{\"operator\": \"OR\"},"
                                                      + "{\"field\": \"tag\", \"key\": \"objectId\", \"relation\": \"=\", \"value\": \"" + driverId + "\"}]"                         
@@ -238,8 +244,8 @@ namespace Welradex.Droid
             
     var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                          + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                                         + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                                                          + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"},"
+                                                         + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                                                          + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"},"
                                                           + "\"filters\": [{\"field\": \"tag\", \"key\": \"mobile\", \"relation\": \"=\", \"value\": \"m" + Mobile + "\" },"
                                                                      + "{\"operator\": \"OR\"},"
                                                                      + "{\"field\": \"tag\", \"key\": \"objectId\", \"relation\": \"=\", \"value\": \"" + driverId + "\"}]"
@@ -267,9 +273,9 @@ namespace Welradex.Droid
            
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                                + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                                               + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                                                           + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"},"
-                                                           + "\"filters\": [{\"field\": \"tag\", \"key\": \"mobile\", \"relation\": \"=\", \"value\": \"c" + city + "\"}]"
+                                                               + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                                                           + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"},"
+                                                           + "\"filters\": [{\"field\": \"tag\", \"key\": \"city\", \"relation\": \"=\", \"value\": \"c" + city + "\"}]"
                                                            + "}");
 
             SendNotification(byteArray);
@@ -298,8 +304,8 @@ namespace Welradex.Droid
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                                + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                                               + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                                                           + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"},"
+                                                               + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                                                           + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"},"
                                                            + "\"filters\": [{\"field\": \"tag\", \"key\": \"item\", \"relation\": \"=\", \"value\": \"i" + item.ownerMobile + "\" }]"
                                                            + "}");
 
@@ -328,8 +334,8 @@ namespace Welradex.Droid
 
            var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                    + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                                   + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                                                   + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"}," + "\"included_segments\": [\"Managers\" , \"OffersAdmins\"]" + "}");
+                                                   + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                                                   + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"}," + "\"included_segments\": [\"Managers\" , \"OffersAdmins\"]" + "}");
 
 
             SendNotification(byteArray);
@@ -352,8 +358,8 @@ namespace Welradex.Droid
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                                + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                                               + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                                                           + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"},"
+                                                               + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                                                           + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"},"
                                                            + "\"filters\": [{\"field\": \"tag\", \"key\": \"rider\", \"relation\": \"=\", \"value\": \"r" + rider.mobile + "\" }]"
                                                            + "}");
 
@@ -377,8 +383,8 @@ namespace Welradex.Droid
 
              var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                      + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                                     + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                                                     + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"}," + "\"included_segments\": [\"Managers\" , \"OffersAdmins\"]" + "}");
+                                                     + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                                                     + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"}," + "\"included_segments\": [\"Managers\" , \"OffersAdmins\"]" + "}");
 
             SendNotification(byteArray);
         }
@@ -403,8 +409,8 @@ namespace Welradex.Droid
 
             byte[] byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                             + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                                            + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                                                            + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"},"
+                                                            + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                                                            + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"},"
                                                             + "\"filters\": [{\"field\": \"tag\", \"key\": \"mobile\", \"relation\": \"=\", \"value\": \"m" + driverMobile + "\" },"
                                                                         + "{\"operator\": \"OR\"},"
                                                                         + "{\"field\": \"tag\", \"key\": \"objectId\", \"relation\": \"=\", \"value\": \"" + driver.objectId + "\"}]"
@@ -435,8 +441,8 @@ namespace Welradex.Droid
                                                 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                    + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"}," + "\"included_segments\": [\"Managers\" , \"OffersAdmins\"]" + "}");
+                + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"}," + "\"included_segments\": [\"Managers\" , \"OffersAdmins\"]" + "}");
                                                              
 
             SendNotification(byteArray);
@@ -456,7 +462,7 @@ namespace Welradex.Droid
 
             content1 = content1 + "\nنرجو تحويل عمولة التطبيق فور تسليم الإرسالية";
             content1 = content1 + "\nالإرسالية : " + item.itemType;
-            content1 = content1 + "\nالعمولة : " + offer.price;
+            content1 = content1 + "\nالعمولة : " + offer.price * 0.15;
             content1 = content1 + "\n  العميل :" + item.ownerName;
             string itemMobile = "0" + item.ownerMobile;
             content1 = content1 + "\n الجوال: " + itemMobile;
@@ -465,8 +471,8 @@ namespace Welradex.Droid
 
             byte[] byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                             + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                                            + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                                                            + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"},"
+                                                            + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                                                            + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"},"
                                                             + "\"filters\": [{\"field\": \"tag\", \"key\": \"mobile\", \"relation\": \"=\", \"value\": \"m" + driverMobile + "\" },"
                                                                         + "{\"operator\": \"OR\"},"
                                                                         + "{\"field\": \"tag\", \"key\": \"objectId\", \"relation\": \"=\", \"value\": \"" + driver.objectId + "\"}]"
@@ -496,8 +502,8 @@ namespace Welradex.Droid
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                    + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                                   + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                                                   + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"}," + "\"included_segments\": [\"Managers\" , \"OffersAdmins\"]" + "}");
+                                                   + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                                                   + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"}," + "\"included_segments\": [\"Managers\" , \"OffersAdmins\"]" + "}");
 
             SendNotification(byteArray);
 
@@ -525,8 +531,8 @@ namespace Welradex.Droid
 
             byte[] byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                             + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                                            + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                                                            + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"},"
+                                                            + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                                                            + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"},"
                                                             + "\"filters\": [{\"field\": \"tag\", \"key\": \"mobile\", \"relation\": \"=\", \"value\": \"m" + driverMobile + "\" },"
                                                                         + "{\"operator\": \"OR\"},"
                                                                         + "{\"field\": \"tag\", \"key\": \"objectId\", \"relation\": \"=\", \"value\": \"" + driver.objectId + "\"}]"
@@ -563,8 +569,8 @@ namespace Welradex.Droid
 
             byte[] byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                             + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                                            + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                                                            + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"},"
+                                                            + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                                                            + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"},"
                                                             + "\"filters\": [{\"field\": \"tag\", \"key\": \"mobile\", \"relation\": \"=\", \"value\": \"m" + driverMobile + "\" },"
                                                                         + "{\"operator\": \"OR\"},"
                                                                         + "{\"field\": \"tag\", \"key\": \"objectId\", \"relation\": \"=\", \"value\": \"" + driver.objectId + "\"}]"
@@ -597,8 +603,8 @@ namespace Welradex.Droid
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                    + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                                   + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                                                   + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"}," + "\"included_segments\": [\"Managers\" , \"OffersAdmins\"]" + "}");
+                                                   + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                                                   + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"}," + "\"included_segments\": [\"Managers\" , \"OffersAdmins\"]" + "}");
 
             SendNotification(byteArray);
         }
@@ -621,8 +627,8 @@ namespace Welradex.Droid
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                    + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
-                                                   + "\"headings\": {\"ar\":  \" " + heading + "\" ,\"en\":  \" " + heading + " \" },"
-                                                   + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + " \"}," + "\"included_segments\": [\"Managers\" , \"OffersAdmins\"]" + "}");
+                                                   + "\"headings\": {\"ar\":  \" " + Json(heading) + "\" ,\"en\":  \" " + Json(heading) + " \" },"
+                                                   + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + " \"}," + "\"included_segments\": [\"Managers\" , \"OffersAdmins\"]" + "}");
 
             SendNotification(byteArray);
         }
@@ -633,13 +639,13 @@ namespace Welradex.Droid
             var heading = "تم قبولك على الرحلة المتجهة من " + SCD.getCityName(trip.from) + " إلي " + SCD.getCityName(trip.to);
             var content = "";
             var content1 = "";
-            content = content1;
             content1 = content1 + "\n السائق : " + driverName;
             content1 = content1 + "\n الجوال : 0 " + driverMobile;
+            content = content1;
             byte[] byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                      + "\"app_id\": \"" + AppId + "\","
-                                                     + "\"headings\": {\"ar\":  \" " + heading + " \" },"
-                                                     + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content1 + "\"},"
+                                                     + "\"headings\": {\"ar\":  \" " + Json(heading) + " \" },"
+                                                     + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content1) + "\"},"
                                                      + "\"included_segments\": [\"Managers\" , \"TripAdmins\"],"
                                                      + "\"filters\": [{\"field\": \"tag\", \"key\": \"rider\", \"relation\": \"=\", \"value\": \"r" + riderMobile + "\"}]"
 
@@ -655,8 +661,8 @@ namespace Welradex.Droid
             var heading = "تم الغاء الرحلة المتجهة من " + SCD.getCityName(trip.from) + " إلي  " + SCD.getCityName(trip.to);
             byte[] byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                      + "\"app_id\": \"" + AppId + "\","
-                                                                                                     + "\"headings\": {\"en\":  \" " + heading + " \" },"
-                                                     + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content + "\"},"
+                                                                                                     + "\"headings\": {\"en\":  \" " + Json(heading) + " \" },"
+                                                     + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + "\"},"
                                                      + "\"included_segments\": [\"Managers\" , \"TripAdmins\"],"
                                                      + "\"filters\": [{\"field\": \"tag\", \"key\": \"rider\", \"relation\": \"=\", \"value\": \"r" + riderMobile + "\"}]"
                                                      + "}");
@@ -681,8 +687,8 @@ namespace Welradex.Droid
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                    + "\"app_id\": \"" + AppId + "\","
-                                                                                 + "\"headings\": {\"en\":  \" " + heading + " \" },"
-                                                                                 + "\"contents\": {\"en\": \" " + content + " \" , \"ar\": \" " + content1 + "\"},"
+                                                                                 + "\"headings\": {\"en\":  \" " + Json(heading) + " \" },"
+                                                                                 + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content1) + "\"},"
                 + "\"included_segments\": [\"Managers\" , \"ResetPassword\"]}");
 
 
@@ -720,7 +726,9 @@ namespace Welradex.Droid
             {
                 System.Diagnostics.Debug.WriteLine(ex.Message);
                 if (ex.Response != null)
-                    System.Diagnostics.Debug.WriteLine(new StreamReader(ex.Response.GetResponseStream()).ReadToEnd());
+                    using (ex.Response)
+                    using (var reader = new StreamReader(ex.Response.GetResponseStream()))
+                        System.Diagnostics.Debug.WriteLine(reader.ReadToEnd());
             }
             System.Diagnostics.Debug.WriteLine(response);
         }

@@ -24,8 +24,8 @@ namespace Welradex.Droid
         public static Trip trip;
         public static Driver driver;
         public static List<Stations> citiesList = new List<Stations>();
-        public static ImageView driverimage;
-        public static CircleImageView Dtl_driverImage2;
+        public ImageView driverimage;
+        public CircleImageView Dtl_driverImage2;
 
 		protected override void OnCreate(Bundle savedInstanceState)
     {
@@ -90,7 +90,7 @@ namespace Welradex.Droid
                 AddItemActivity.trip = trip;
                 AddItemActivity.driver = driver;
 				 
-                OverridePendingTransition(2131034124, 2131034126);
+                OverridePendingTransition(Resource.Animation.go_overshoot2, Resource.Animation.come_overshoot2);
             };
 
         }

@@ -17,7 +17,7 @@ namespace Welradex.Droid
     [Activity(Label = "MyInfoActivity")]
     public class MyInfoActivity : Activity
     {
-        private static EditText  username,fullName, mobile, car, nationalID;
+        private EditText  username,fullName, mobile, car, nationalID;
         private ImageView rating;
         private ImageView userImage;
         private Button SaveButton, menuDropList, myCityButton;
@@ -195,7 +195,7 @@ namespace Welradex.Droid
                 }
             }else
             {
-                return hasErrors;
+                return !hasErrors;
             }
         }
         
@@ -229,10 +229,12 @@ namespace Welradex.Droid
                 try
                 {
                     updated = driver.editDriver(driver);
+                    if (!updated) return;
                     updateCoreDriver();
                     if (isFirstTime)
                     {
                         sendSMS();
+                        isFirstTime = false;
                     }
                 }catch(Exception e)
                 {
@@ -248,7 +250,7 @@ namespace Welradex.Droid
                     SetNotificationValues();
                 }else
                 {
-                    showAlert(GetString(Resource.String.driverInfoUpdateDataUnSuccessMessage));
+                    showAlert(GetString(Resource.String.driverInfoUpdateDataUnSuccessMessage) + (err == "" ? "" : "\n" + err));
                 }
             }, TaskScheduler.FromCurrentSynchronizationContext());
             storeUserInfo.Start();
@@ -274,7 +276,6 @@ namespace Welradex.Droid
             string SMSText = "";
             SMSText += " تم تسجيلك في تطبيق سيروا بنجاح ";
             SMSText += "\n اسم المستخدم : " + username.Text;
-            SMSText += "\n كلمة المرور :" + UCD.getCoreUser().password;
 
             SMS sms = new SMS();
             sms.sendMessage(driver.mobile, SMSText);

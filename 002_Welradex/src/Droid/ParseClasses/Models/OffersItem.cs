@@ -111,6 +111,7 @@ namespace Welradex.Droid.ParseClasses.Models
             ParseQuery<ParseObject> getOffer = ParseObject.GetQuery("ItemRequestOffers");
             ParseObject soOffer = getOffer.GetAsync(offerId).Result;
             var deleteSync = soOffer.DeleteAsync();
+            while (!deleteSync.IsCompleted) { }
             return !deleteSync.IsFaulted;
         }
 

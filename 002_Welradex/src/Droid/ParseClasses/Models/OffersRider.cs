@@ -115,8 +115,7 @@ namespace Welradex.Droid.ParseClasses.Models
             var query = ParseObject.GetQuery("RiderRequestOffers");
             ParseObject Rider = query.GetAsync(offerId).Result;
             Task oPtask = Rider.DeleteAsync();
-            // DeleteAsync is not awaited, so this usually checks a task still running and returns
-            // true even if the delete later fails.
+            while (!oPtask.IsCompleted) { }
             return oPtask.IsFaulted == true ? false : true;
         }
 
