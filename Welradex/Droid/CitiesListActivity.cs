@@ -68,7 +68,7 @@ namespace Welradex.Droid
             {
                 // senderId is static, so when an intent carries no extras the value from the
                 // previous launch is kept and passed on to QuickSearch.
-                senderId = (int)this.Intent.Extras.GetInt("senderId");
+                senderId = this.Intent.Extras.GetInt("senderId");
 
             }
 
@@ -168,7 +168,7 @@ namespace Welradex.Droid
         {
             var stations = new Stations();
 
-            List<Stations> citiesList = new List<global::Welradex.Stations>();
+            List<Stations> citiesList = new List<Stations>();
             try
             {
                 citiesList = stations.getAllCities();

@@ -111,7 +111,7 @@ namespace Welradex.Droid
         void RequestsList_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
             // e.Position is valid for requestsList only because the adapter wraps that same list.
-            selectedItem = (Item)requestsList[e.Position];
+            selectedItem = requestsList[e.Position];
 
             LayoutInflater li = LayoutInflater.From(this);
             // Inflated with a null root because the AlertDialog supplies the parent view.

@@ -22,11 +22,7 @@ namespace Welradex.Droid
 
 
             load = new ImageView(context);
-            string im = "loadingImage";
-            var res = (int)typeof(Resource.Drawable)
-            .GetField(im)
-             .GetValue(null);
-            load.SetImageResource(res);
+            load.SetImageResource(Resource.Drawable.loadingImage);
 
             RotateAnimation animate = new RotateAnimation(0f, 360f,
                                            Dimension.RelativeToParent, 0.5f,
@@ -50,11 +46,7 @@ namespace Welradex.Droid
 
             load = new ImageView(context);
             load.SetBackgroundColor(Color.Transparent);
-            string im = "loadingImage";
-            var res = (int)typeof(Resource.Drawable)
-            .GetField(im)
-             .GetValue(null);
-            load.SetImageResource(res);
+            load.SetImageResource(Resource.Drawable.loadingImage);
 
             RotateAnimation animate = new RotateAnimation(0f, 360f,
                                            Dimension.RelativeToParent, 0.5f,

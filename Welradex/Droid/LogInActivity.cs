@@ -137,7 +137,7 @@ namespace Welradex.Droid
                 user.password = "";
                 user.isDriver = ParseUser.CurrentUser.Get<bool>("isDriver");
                 var mail = ParseUser.CurrentUser.Email;
-                user.email = mail != null ? mail.ToString() : "";
+                user.email = mail != null ? mail : "";
 
                 UserCoreData UCD = new UserCoreData();
                 UCD.createCoreUsersTable();

@@ -107,7 +107,7 @@ namespace Welradex.Droid
         void RequestsList_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
             // Valid only while the adapter wraps this same requestsList.
-            selectedRider = (Rider)requestsList[e.Position];
+            selectedRider = requestsList[e.Position];
 
             LayoutInflater li = LayoutInflater.From(this);
             // A null root is used because the AlertDialog supplies the parent.

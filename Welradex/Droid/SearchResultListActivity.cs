@@ -482,9 +482,7 @@ namespace Welradex.Droid
                 // icon from an earlier trip.
                 if (tripItem.acceptItems == true)
                 {
-                    string imageName2 = "AcceptItems";
-                    int imagePath2 = (int)typeof(Resource.Drawable).GetField(imageName2).GetValue(null);
-                    isAcceptItems.SetImageResource(imagePath2);
+                    isAcceptItems.SetImageResource(Resource.Drawable.AcceptItems);
 
                 }
                 else

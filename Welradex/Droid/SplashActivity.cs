@@ -46,7 +46,7 @@ namespace Welradex.Droid
                 StartActivity(new Intent(Android.App.Application.Context, typeof(UserHomeActivity)));
             }
             // Called after StartActivity so these animations apply to the transition just started.
-            OverridePendingTransition(2131034123, 2131034128);
+            OverridePendingTransition(Resource.Animation.InLeft, Resource.Animation.OutRight);
         }
 
         /// <summary>

@@ -166,9 +166,7 @@ namespace Welradex.Droid
         {
             if (trip.acceptItems == true)
             {
-                string imageName2 = "AcceptItems";
-                int imagePath2 = (int)typeof(Resource.Drawable).GetField(imageName2).GetValue(null);
-                Dtl_AcceptItemImage.SetImageResource(imagePath2);
+                Dtl_AcceptItemImage.SetImageResource(Resource.Drawable.AcceptItems);
 
 				Dtl_isAcceptItems.SetText(Resource.String.TD_AcceptItems);
 
