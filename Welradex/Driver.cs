@@ -80,7 +80,7 @@ namespace Welradex
         /// <summary>
         /// Fetches every row of the Driver class.
         /// </summary>
-        public List<Driver> getAllRiders()
+        public List<Driver> getAllDrivers()
         {
             List<Driver> Drivers = new List<Driver>();
 
@@ -148,14 +148,13 @@ namespace Welradex
             return Driver;
         }
 
-        public List<Driver> getDriversByUserIds(List<string> usersId)
+        public List<Driver> getDriversByIds(List<string> driversIds)
         {
             List<Driver> result = new List<Driver>();
             try
             {
-                // Matches the given strings against Driver objectId, not userId. Any error is
-                // logged and gives an empty list.
-                var query = ParseObject.GetQuery("Driver").WhereContainedIn<string>("objectId",usersId);
+                // Any error is logged and gives an empty list.
+                var query = ParseObject.GetQuery("Driver").WhereContainedIn<string>("objectId",driversIds);
 
                 IEnumerable<ParseObject> queryResult = query.FindAsync().Result;
                 if(queryResult != null)

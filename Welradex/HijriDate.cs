@@ -32,13 +32,13 @@ namespace Welradex
         public List<HDate> getTwoWeeksDates()
         {
             dates = new List<HDate>();
-            DateTime date1 = DateTime.Now;
+            DateTime now = DateTime.Now;
             TimeSpan time = new TimeSpan(4, 2, 0);
             // Covers tomorrow through fourteen days ahead and never today. Ids run from 1 to 14.
             for (int i = 1; i < 15; i++)
             {
                 HDate DateObj = new HDate();
-                DateTime temp = date1.AddDays(i);
+                DateTime temp = now.AddDays(i);
                 // Keeps the calendar day but sets the time of day to 04:02.
                 temp = temp.Date + time;
                 DateObj.date = temp;

@@ -64,22 +64,22 @@ namespace Welradex.Droid
 
             view = FindViewById<LinearLayout>(Resource.Id.ItemView);
 
-            LinearLayout InfoContainer1 = FindViewById<LinearLayout>(Resource.Id.InformationContainer2);
-            LinearLayout ContactsContainer1 = FindViewById<LinearLayout>(Resource.Id.ContactsContainer2);
+            LinearLayout InfoContainer = FindViewById<LinearLayout>(Resource.Id.InformationContainer2);
+            LinearLayout ContactsContainer = FindViewById<LinearLayout>(Resource.Id.ContactsContainer2);
 
-            var callDriverBtn1 = FindViewById<Button>(Resource.Id.CallDriverBtn2);
-            var chatDriverBtn1 = FindViewById<Button>(Resource.Id.ChatDriverBtn2);
+            var callDriverBtn = FindViewById<Button>(Resource.Id.CallDriverBtn2);
+            var chatDriverBtn = FindViewById<Button>(Resource.Id.ChatDriverBtn2);
 
             itemImage.Click += (c, e) => this.changeItemImage();
 
-            callDriverBtn1.Click += (c, e) => this.CallDriver();
-            chatDriverBtn1.Click += (c, e) => this.ChatDriver();
+            callDriverBtn.Click += (c, e) => this.CallDriver();
+            chatDriverBtn.Click += (c, e) => this.ChatDriver();
 
             drivermobile.Text = "0"+driver.mobile.ToString();
 
-            ContactsContainer1.RemoveView(afterAddingItemBtn);
+            ContactsContainer.RemoveView(afterAddingItemBtn);
 
-            InfoContainer1.RemoveView(afterAddingItemInfo);
+            InfoContainer.RemoveView(afterAddingItemInfo);
 
             item.from = trip.from;
             item.to = trip.to;
@@ -179,8 +179,8 @@ namespace Welradex.Droid
 
                             if (item.tripId != "")
                             {
-                                InfoContainer1.AddView(afterAddingItemInfo);
-                                ContactsContainer1.AddView(afterAddingItemBtn);
+                                InfoContainer.AddView(afterAddingItemInfo);
+                                ContactsContainer.AddView(afterAddingItemBtn);
                                 this.sendSMS();
                             }
 
@@ -251,8 +251,8 @@ namespace Welradex.Droid
             driverMassage += "\n رقم الجوال  ";
             driverMassage += itemOwnerMobile.Text;
 
-            SMS smsService2 = new SMS();
-            smsService2.sendMessage(driver.mobile, driverMassage);
+            SMS smsService = new SMS();
+            smsService.sendMessage(driver.mobile, driverMassage);
         }
         private void showAlert(String massage)
         {
@@ -302,11 +302,11 @@ namespace Welradex.Droid
         }
         private void NotifyDriverGoingToThisDistination()
         {
-            var dataitem_4 = new List<string> { };
+            var driversIds = new List<string> { };
 
-            dataitem_4 = trip.getTripsDriversId_From_To_RangeDate_Zone(4,item.fromZone);
+            driversIds = trip.getTripsDriversId_From_To_RangeDate_Zone(4,item.fromZone);
           
-            foreach (String driverId in dataitem_4)
+            foreach (String driverId in driversIds)
             {
                 SPN.NewItemRequestDriverNotification(item, driverId);
             }

@@ -221,8 +221,8 @@ namespace Welradex.Droid
             driverMassage += "\n رقم الجوال  ";
             driverMassage += "0" + rider.mobile;
             
-            SMS smsService2 = new SMS();
-            smsService2.sendMessage(driver.mobile, driverMassage);
+            SMS smsService = new SMS();
+            smsService.sendMessage(driver.mobile, driverMassage);
 
         }
         private void showAlert(String massage)
@@ -282,12 +282,12 @@ namespace Welradex.Droid
             }
             else {
 
-                var data_4 = new List<string> { };
+                var driversIds = new List<string> { };
 
-                data_4 = trip.getTripsDriversId_From_To_RangeDate_Zone(4,rider.fromZone);
+                driversIds = trip.getTripsDriversId_From_To_RangeDate_Zone(4,rider.fromZone);
 
                 
-                foreach (String driverId in data_4)
+                foreach (String driverId in driversIds)
                 {
                     SPN.NewRiderRequestDriverNotification(rider, driverId);
                 }

@@ -74,7 +74,7 @@ namespace Welradex.Droid
                     driversIDs.Add(single_trip.driverId);
                 }
 
-                driversList = driver.getDriversByUserIds(driversIDs);
+                driversList = driver.getDriversByIds(driversIDs);
 
 
 
@@ -167,10 +167,10 @@ namespace Welradex.Droid
 
             // Slides each row in from 500 pixels to the left over 400 ms every time a row is
             // bound, recycled rows too.
-            Animation animation1 = new TranslateAnimation(-500, 0, 0, 0);
-            animation1.Duration = 400;
-            animation1.Start();
-            view.StartAnimation(animation1);
+            Animation animation = new TranslateAnimation(-500, 0, 0, 0);
+            animation.Duration = 400;
+            animation.Start();
+            view.StartAnimation(animation);
 
             return view;
         }

@@ -27,7 +27,7 @@ namespace Welradex.Droid
         public ObservableCollection<Stations> filtered_citiesList = new ObservableCollection<Stations>();
         StationsCoreData SCD = new StationsCoreData();
 
-		ListView citiesList1;
+		ListView citiesListView;
         EditText searchtxt;
 
         protected override void OnCreate(Bundle savedInstanceState)
@@ -52,7 +52,7 @@ namespace Welradex.Droid
             SetContentView (Resource.Layout.CitiesList);
 
             searchtxt = FindViewById<EditText>(Resource.Id.cities_searchtxt);
-			citiesList1 = FindViewById<ListView>(Resource.Id.citiesList);
+			citiesListView = FindViewById<ListView>(Resource.Id.citiesList);
 
             // Both collections start with every city. The search filters obsrv_citiesList into
             // filtered_citiesList, and taps index into filtered_citiesList.
@@ -62,7 +62,7 @@ namespace Welradex.Droid
                 filtered_citiesList.Add(city);
             }
 
-            citiesList1.Adapter = new CitiesListAdapter(this, filtered_citiesList);
+            citiesListView.Adapter = new CitiesListAdapter(this, filtered_citiesList);
 
             if (this.Intent.Extras != null)
             {
@@ -72,9 +72,9 @@ namespace Welradex.Droid
 
             }
 
-            searchtxt.TextChanged += du;
+            searchtxt.TextChanged += searchtxt_TextChanged;
 
-            citiesList1.ItemClick += ListView_ItemClick;
+            citiesListView.ItemClick += ListView_ItemClick;
 
         }
 
@@ -183,12 +183,12 @@ namespace Welradex.Droid
         /// <summary>
         /// An empty search box restores the full list.
         /// </summary>
-        private void du(object sender, Android.Text.TextChangedEventArgs e)
+        private void searchtxt_TextChanged(object sender, Android.Text.TextChangedEventArgs e)
         {
             if (searchtxt.Text == "")
             {
                 filtered_citiesList = new ObservableCollection<Stations>(obsrv_citiesList);
-                citiesList1.Adapter = new CitiesListAdapter(this, filtered_citiesList);
+                citiesListView.Adapter = new CitiesListAdapter(this, filtered_citiesList);
 			}
             else
             {
@@ -204,12 +204,12 @@ namespace Welradex.Droid
                     if (matches.Count > 0)
                     {
                         filtered_citiesList = matches;
-                        citiesList1.Adapter = new CitiesListAdapter(this, filtered_citiesList);
+                        citiesListView.Adapter = new CitiesListAdapter(this, filtered_citiesList);
                     }
                 }
                 else
                 {
-                    citiesList1.Adapter = new CitiesListAdapter(this, obsrv_citiesList);
+                    citiesListView.Adapter = new CitiesListAdapter(this, obsrv_citiesList);
                 }
             }
         }
@@ -226,17 +226,17 @@ namespace Welradex.Droid
         public List<Stations> cities;
 
         Activity activity;
-        ObservableCollection<Stations> cities1 = new ObservableCollection<Stations>();
+        ObservableCollection<Stations> shownCities = new ObservableCollection<Stations>();
         public CitiesListAdapter(Activity activity, ObservableCollection<Stations> cities)
         {
             this.activity = activity;
-            this.cities1 = cities;
+            this.shownCities = cities;
 
         }
 
         public override int Count
         {
-            get { return cities1.Count; }
+            get { return shownCities.Count; }
         }
 
         public override View GetView(int position, View convertView,
@@ -247,7 +247,7 @@ namespace Welradex.Droid
 
             TextView Name = view.FindViewById<TextView>(Resource.Id.city_name);
 
-            Stations item = cities1[position];
+            Stations item = shownCities[position];
             Name.Text = item.name;
 
             return view;
@@ -262,7 +262,7 @@ namespace Welradex.Droid
         public override long GetItemId(int position)
         {
             // The row id is the Stations id, not the city number.
-            return cities1[position].id;
+            return shownCities[position].id;
         }
 
 

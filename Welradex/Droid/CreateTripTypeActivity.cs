@@ -23,7 +23,7 @@ namespace Welradex.Droid
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.CreateTripType);
 
-            Button But_Clear = FindViewById<Button>(Resource.Id.But_ClearStorage2);
+            Button newTripButton = FindViewById<Button>(Resource.Id.But_ClearStorage2);
 
             menuDropList = FindViewById<Button>(Resource.Id.DropListMenu);
 
@@ -31,7 +31,7 @@ namespace Welradex.Droid
             ML.InitializeUserMenuList(this, menuDropList);
 
             // The handler only navigates; despite the button id, no storage is cleared here.
-            But_Clear.Click += delegate
+            newTripButton.Click += delegate
             {
                 var intent = new Intent(Android.App.Application.Context, typeof(CreateNewTripActivity));
                 StartActivity(intent);

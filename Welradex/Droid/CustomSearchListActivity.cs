@@ -77,7 +77,7 @@ namespace Welradex.Droid
                     driversIDs.Add(single_trip.driverId);
                 }
 
-                driversList = driver.getDriversByUserIds(driversIDs);
+                driversList = driver.getDriversByIds(driversIDs);
 
                 //ترتيب السائقين حسب الدوام
                 orderedDrivers = driver.orderCustomTripDrivers(driversList, tripsList);
@@ -196,10 +196,10 @@ namespace Welradex.Droid
 
                 // Slides each row in from 300 pixels to the left over 300 ms whenever a row is
                 // bound.
-                Animation animation1 = new TranslateAnimation(-300, 0, 0, 0);
-                animation1.Duration = 300;
-                animation1.Start();
-                view.StartAnimation(animation1);
+                Animation animation = new TranslateAnimation(-300, 0, 0, 0);
+                animation.Duration = 300;
+                animation.Start();
+                view.StartAnimation(animation);
             }
             catch (Exception ex)
             {

@@ -70,7 +70,7 @@ namespace Welradex.Droid
         /// it. The value returned is the bitmap as it stands at that moment, so callers should
         /// expect null.
         /// </summary>
-        public static Bitmap SetDriverImage1(string userImageName)
+        public static Bitmap SetDriverImageInBackground(string userImageName)
         {
             Bitmap imageBitmap = null;
             if (userImageName != "")

@@ -57,20 +57,20 @@ namespace Welradex.Droid
                 {
                     if (arg1.Item.Order == 1)
                     {
-                        Intent intent2 = new Intent(context, typeof(StartActivity));
-                        context.StartActivity(intent2);
+                        Intent intent = new Intent(context, typeof(StartActivity));
+                        context.StartActivity(intent);
                     }else if (arg1.Item.Order == 2)
                     {
-                        Intent intent2 = new Intent(context, typeof(QuickSearchActivity));
-                        context.StartActivity(intent2);
+                        Intent intent = new Intent(context, typeof(QuickSearchActivity));
+                        context.StartActivity(intent);
                     }else if(arg1.Item.Order == 3)
                     {
-                        Intent intent2 = new Intent(context, typeof(MyRequestsActivity));
-                        context.StartActivity(intent2);
+                        Intent intent = new Intent(context, typeof(MyRequestsActivity));
+                        context.StartActivity(intent);
                     }else if (arg1.Item.Order == 4)
                     {
-                        Intent intent2 = new Intent(context, typeof(AboutUsActivity));
-                        context.StartActivity(intent2);
+                        Intent intent = new Intent(context, typeof(AboutUsActivity));
+                        context.StartActivity(intent);
                     }
                 };
                 popup.Show();
@@ -90,34 +90,34 @@ namespace Welradex.Droid
                     string x = arg1.Item.Order.ToString()+" -- "+arg1.Item.ItemId.ToString();
                     if (arg1.Item.Order == 1)
                     {
-                        Intent intent2 = new Intent(context, typeof(UserHomeActivity));
-                        context.StartActivity(intent2);
+                        Intent intent = new Intent(context, typeof(UserHomeActivity));
+                        context.StartActivity(intent);
                     }else if (arg1.Item.Order == 2)
                     {
-                        Intent intent2 = new Intent(context, typeof(RequestsTypeActivity));
-                        context.StartActivity(intent2);
+                        Intent intent = new Intent(context, typeof(RequestsTypeActivity));
+                        context.StartActivity(intent);
                     }
                     else if (arg1.Item.Order == 3)
                     {
-                        Intent intent2 = new Intent(context, typeof(MyRequestsActivity));
-                        context.StartActivity(intent2);
+                        Intent intent = new Intent(context, typeof(MyRequestsActivity));
+                        context.StartActivity(intent);
                     }
                     else if (arg1.Item.Order == 4)
                     {
-                        Intent intent2 = new Intent(context, typeof(MyInfoActivity));
-                        context.StartActivity(intent2);
+                        Intent intent = new Intent(context, typeof(MyInfoActivity));
+                        context.StartActivity(intent);
                     } else if (arg1.Item.Order == 5)
                     {
-                        Intent intent2 = new Intent(context, typeof(SeachTypeActivity));
-                        context.StartActivity(intent2);
+                        Intent intent = new Intent(context, typeof(SeachTypeActivity));
+                        context.StartActivity(intent);
                     }else if(arg1.Item.Order == 6)
                     {
-                        Intent intent2 = new Intent(context, typeof(createTripTypeActivity));
-                        context.StartActivity(intent2);
+                        Intent intent = new Intent(context, typeof(createTripTypeActivity));
+                        context.StartActivity(intent);
                     }else if (arg1.Item.Order == 7)
                     {
-                        Intent intent2 = new Intent(context, typeof(UserAboutUsActivity));
-                        context.StartActivity(intent2);
+                        Intent intent = new Intent(context, typeof(UserAboutUsActivity));
+                        context.StartActivity(intent);
                     }else if (arg1.Item.Order == 8)
                     {
                         Logout l = new Logout();

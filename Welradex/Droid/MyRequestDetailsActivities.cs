@@ -123,7 +123,7 @@ namespace Welradex.Droid
 
             // Accepting an offer looks its driver up with First() on this list, so a driver missing
             // from it throws there.
-            driversList = driver.getDriversByUserIds(driversIds);
+            driversList = driver.getDriversByIds(driversIds);
 
             System.Console.Error.Write(offersList.Count);
         }
@@ -162,8 +162,8 @@ namespace Welradex.Droid
 
                 //Request
                 request.status = 1;
-                RequestCoreData SQD = new RequestCoreData();
-                SQD.updateCoreRequest(request);
+                RequestCoreData RQD = new RequestCoreData();
+                RQD.updateCoreRequest(request);
 
                 //offers
                 OffersItem theOffer = new OffersItem();
@@ -208,8 +208,8 @@ namespace Welradex.Droid
                     return;
                 }
                 Toast.MakeText(this, GetString(Resource.String.itemSuccessedMessage), ToastLength.Long).Show();
-                Intent openForgetPass = new Intent(this, typeof(MyRequestsActivity));
-                this.StartActivity(openForgetPass);
+                Intent openMyRequests = new Intent(this, typeof(MyRequestsActivity));
+                this.StartActivity(openMyRequests);
             }, TaskScheduler.FromCurrentSynchronizationContext());
 
             // Get the async operation going.
@@ -227,8 +227,8 @@ namespace Welradex.Droid
             {
                 // Request
                 request.status = -1;
-                RequestCoreData SQD = new RequestCoreData();
-                SQD.updateCoreRequest(request);
+                RequestCoreData RQD = new RequestCoreData();
+                RQD.updateCoreRequest(request);
 
                 foreach (var offer in offersList)
                 {
@@ -249,8 +249,8 @@ namespace Welradex.Droid
                     return;
                 }
                 Toast.MakeText(this, GetString(Resource.String.itemDeleteMessage), ToastLength.Long).Show();
-                Intent openForgetPass = new Intent(this, typeof(MyRequestsActivity));
-                this.StartActivity(openForgetPass);
+                Intent openMyRequests = new Intent(this, typeof(MyRequestsActivity));
+                this.StartActivity(openMyRequests);
             }, TaskScheduler.FromCurrentSynchronizationContext());
             workerTask.Start();
         }
@@ -432,10 +432,10 @@ namespace Welradex.Droid
 
                 // Each row slides in from 500 pixels to the left over 400 ms, and this runs every
                 // time the row is bound, scrolling included.
-                Android.Views.Animations.Animation animation1 = new Android.Views.Animations.TranslateAnimation(-(500.0f), 0, 0, 0);
-                animation1.Duration = 400;
-                animation1.Start();
-                view.StartAnimation(animation1);
+                Android.Views.Animations.Animation animation = new Android.Views.Animations.TranslateAnimation(-(500.0f), 0, 0, 0);
+                animation.Duration = 400;
+                animation.Start();
+                view.StartAnimation(animation);
 
                 return view;
             }
@@ -547,7 +547,7 @@ namespace Welradex.Droid
                 driversIds.Add(offer.driverId);
             }
 
-            driversList = driver.getDriversByUserIds(driversIds);
+            driversList = driver.getDriversByIds(driversIds);
 
             System.Console.Error.Write(offersList.Count);
         }
@@ -578,8 +578,8 @@ namespace Welradex.Droid
 
                 //Request
                 request.status = 1;
-                RequestCoreData SQD = new RequestCoreData();
-                SQD.updateCoreRequest(request);
+                RequestCoreData RQD = new RequestCoreData();
+                RQD.updateCoreRequest(request);
 
                 //Offers
                 OffersRider theOffer = new OffersRider();
@@ -626,8 +626,8 @@ namespace Welradex.Droid
                     return;
                 }
                 Toast.MakeText(this, GetString(Resource.String.itemSuccessedMessage), ToastLength.Long).Show();
-                Intent openForgetPass = new Intent(this, typeof(MyRequestsActivity));
-                this.StartActivity(openForgetPass);
+                Intent openMyRequests = new Intent(this, typeof(MyRequestsActivity));
+                this.StartActivity(openMyRequests);
             }, TaskScheduler.FromCurrentSynchronizationContext());
 
             // Get the async operation going.
@@ -645,8 +645,8 @@ namespace Welradex.Droid
 
                 // Request
                 request.status = -1;
-                RequestCoreData SQD = new RequestCoreData();
-                SQD.updateCoreRequest(request);
+                RequestCoreData RQD = new RequestCoreData();
+                RQD.updateCoreRequest(request);
 
                 
 
@@ -667,8 +667,8 @@ namespace Welradex.Droid
                     return;
                 }
                 Toast.MakeText(this, GetString(Resource.String.itemDeleteMessage), ToastLength.Long).Show();
-                Intent openForgetPass = new Intent(this, typeof(MyRequestsActivity));
-                this.StartActivity(openForgetPass);
+                Intent openMyRequests = new Intent(this, typeof(MyRequestsActivity));
+                this.StartActivity(openMyRequests);
             }, TaskScheduler.FromCurrentSynchronizationContext());
 
             // Get the async operation going.
@@ -827,10 +827,10 @@ namespace Welradex.Droid
                     offerIcon.SetImageResource(Resource.Drawable.rider_mark);
                 }
 
-                Android.Views.Animations.Animation animation1 = new Android.Views.Animations.TranslateAnimation(-(500.0f), 0, 0, 0);
-                animation1.Duration = 400;
-                animation1.Start();
-                view.StartAnimation(animation1);
+                Android.Views.Animations.Animation animation = new Android.Views.Animations.TranslateAnimation(-(500.0f), 0, 0, 0);
+                animation.Duration = 400;
+                animation.Start();
+                view.StartAnimation(animation);
 
                 return view;
             }

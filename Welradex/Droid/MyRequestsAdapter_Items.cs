@@ -43,11 +43,11 @@ namespace Welradex.Droid
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
             // Reuses the recycled row when one is given and inflates a new one otherwise.
-            View view1 = convertView ??activity.LayoutInflater.Inflate(Resource.Layout.myRequestRow, parent, false);
+            View view = convertView ??activity.LayoutInflater.Inflate(Resource.Layout.myRequestRow, parent, false);
             try
-            {var name = view1.FindViewById<TextView>(Resource.Id.name);
-                        var fromSpinner = view1.FindViewById<TextView>(Resource.Id.fromSpinner);
-                        var toSpinner= view1.FindViewById<TextView>(Resource.Id.toSpinner);
+            {var name = view.FindViewById<TextView>(Resource.Id.name);
+                        var fromSpinner = view.FindViewById<TextView>(Resource.Id.fromSpinner);
+                        var toSpinner= view.FindViewById<TextView>(Resource.Id.toSpinner);
 
                 var requestItem = requests[position];
 
@@ -60,13 +60,13 @@ namespace Welradex.Droid
                 Animation anim = new TranslateAnimation(-500, 0, 0, 0);
                 anim.Duration = 400;
                 anim.Start();
-                view1.StartAnimation(anim);
-                return view1;
+                view.StartAnimation(anim);
+                return view;
             }
             catch(System.Exception ex)
             {
                 System.Console.Write(ex.Message);
-                return view1;
+                return view;
             }
           
         }

@@ -28,14 +28,14 @@ namespace Welradex.Droid
             // Both buttons use the same slide transition, applied straight after StartActivity as
             // OverridePendingTransition requires.
             itemBtn.Click += delegate {
-                Intent openHome = new Intent(this, typeof(ItemsRequestsActivity));
-                this.StartActivity(openHome);
+                Intent openItemsRequests = new Intent(this, typeof(ItemsRequestsActivity));
+                this.StartActivity(openItemsRequests);
                 OverridePendingTransition(Resource.Animation.push_left_in, Resource.Animation.push_out);
             };
 
             riderBtn.Click += delegate {
-                Intent openHome = new Intent(this, typeof(RidersRequestsActivity));
-                this.StartActivity(openHome);
+                Intent openRidersRequests = new Intent(this, typeof(RidersRequestsActivity));
+                this.StartActivity(openRidersRequests);
                 OverridePendingTransition(Resource.Animation.push_left_in, Resource.Animation.push_out);
             };
         }

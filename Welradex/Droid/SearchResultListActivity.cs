@@ -43,7 +43,7 @@ namespace Welradex.Droid
         List<Trip> tripsList = new List<Trip>();
 
         List<Trip> FilteredTrips = new List<Trip>();
-        ObservableCollection<Trip> FilteredTrips1 = new ObservableCollection<Trip>();
+        ObservableCollection<Trip> ShownTrips = new ObservableCollection<Trip>();
 
         private Button menuDropList; 
         private ListView resultList;
@@ -160,7 +160,7 @@ namespace Welradex.Droid
                 {
                     driversIDs.Add(x.driverId);
                 }
-                driversList = driver.getDriversByUserIds(driversIDs);
+                driversList = driver.getDriversByIds(driversIDs);
 
                 foreach (Driver x in driversList)
                 {
@@ -204,18 +204,18 @@ namespace Welradex.Droid
                     showRequestsAlert(0);
                 }
 
-                // Only FilteredTrips1 is cleared here, so FilteredTrips keeps growing if this runs
+                // Only ShownTrips is cleared here, so FilteredTrips keeps growing if this runs
                 // again.
-                FilteredTrips1.Clear();
+                ShownTrips.Clear();
 
                 foreach (Trip x in tripsList)
                 {
 
                     FilteredTrips.Add(x);
-                    FilteredTrips1.Add(x);
+                    ShownTrips.Add(x);
 
                 }
-                resultList.Adapter = new SearchResultListAdapter(this, FilteredTrips1, driversList);
+                resultList.Adapter = new SearchResultListAdapter(this, ShownTrips, driversList);
 				LV.HideLoading();
 
             }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -309,10 +309,10 @@ namespace Welradex.Droid
         /// </summary>
         private void FilterTrip(int filterNumber)
         {
-            // FilteredTrips1 is what the adapter and the click handler index, so it is rebuilt
+            // ShownTrips is what the adapter and the click handler index, so it is rebuilt
             // before the new adapter is set.
             FilteredTrips.Clear();
-            FilteredTrips1.Clear();
+            ShownTrips.Clear();
 
             if (filterNumber == -1)
             {
@@ -320,10 +320,10 @@ namespace Welradex.Droid
                 foreach (Trip x in tripsList)
                 {
                     FilteredTrips.Add(x);
-                    FilteredTrips1.Add(x);
+                    ShownTrips.Add(x);
                 }
 
-                resultList.Adapter = new SearchResultListAdapter(this, FilteredTrips1, driversList);
+                resultList.Adapter = new SearchResultListAdapter(this, ShownTrips, driversList);
             }
             else
             {
@@ -332,11 +332,11 @@ namespace Welradex.Droid
                     if (x.status == filterNumber)
                     {
                         FilteredTrips.Add(x);
-                        FilteredTrips1.Add(x);
+                        ShownTrips.Add(x);
                     }
                 }
 
-                resultList.Adapter = new SearchResultListAdapter(this, FilteredTrips1, driversList);
+                resultList.Adapter = new SearchResultListAdapter(this, ShownTrips, driversList);
             }
         }
 
@@ -355,7 +355,7 @@ namespace Welradex.Droid
         {
             if (e != null)
             {
-				Trip SelectedTrip = FilteredTrips1[e.Position];
+				Trip SelectedTrip = ShownTrips[e.Position];
 				// A trip whose driver is missing from driversList does not open.
 				Driver d = driversList.Where(x => x.objectId == SelectedTrip.driverId).FirstOrDefault();
 				if (d == null) return;

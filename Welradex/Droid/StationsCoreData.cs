@@ -168,26 +168,26 @@ namespace Welradex.Droid
 
         public List<Stations> getAllAirports()
         {
-            List<Stations> cities = new List<Stations>();
+            List<Stations> airports = new List<Stations>();
             try
             {
 
 
-                TableQuery<Airports> citiesCore = conn.Table<Airports>();
-                foreach (var city in citiesCore)
+                TableQuery<Airports> airportsCore = conn.Table<Airports>();
+                foreach (var airport in airportsCore)
                 {
                     Stations s = new Stations();
-                    s.name = city.name;
-                    s.number = city.number;
-                    s.type = city.type;
-                    cities.Add(s);
+                    s.name = airport.name;
+                    s.number = airport.number;
+                    s.type = airport.type;
+                    airports.Add(s);
                 }
 
-                return cities;
+                return airports;
             }
             catch (Exception ex)
             {
-                return cities;
+                return airports;
             }
         }
 
@@ -195,8 +195,8 @@ namespace Welradex.Droid
         {
             try
             {
-                var city = conn.Table<Airports>().Where(x => x.number == number).First();
-                return city.name;
+                var airport = conn.Table<Airports>().Where(x => x.number == number).First();
+                return airport.name;
             }
             catch (Exception ex)
             {

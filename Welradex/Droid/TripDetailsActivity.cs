@@ -52,7 +52,7 @@ namespace Welradex.Droid
 
 			Dtl_driverImage2 = FindViewById<CircleImageView>(Resource.Id.Dtl_driverImage2);
 
-            SetDriverImage1();
+            ShowDriverImage();
 
             Dtl_driverName.Text = driver.fullName;
             Dtl_Price.Text = trip.price.ToString();
@@ -102,7 +102,7 @@ namespace Welradex.Droid
             }
         }
 
-        private void SetDriverImage1()
+        private void ShowDriverImage()
         {
             if (driver.userImageName != "")
             {
@@ -184,9 +184,9 @@ namespace Welradex.Droid
         /// </summary>
         public string getCityName(int cityNumber)
         {
-            Stations x = citiesList.Where(x1 => x1.number == cityNumber).First();
+            Stations city = citiesList.Where(x => x.number == cityNumber).First();
 
-            return x.name;
+            return city.name;
         }
     }
 }

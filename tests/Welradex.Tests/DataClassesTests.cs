@@ -77,7 +77,7 @@ namespace Welradex.Tests
             Assert.True(drivers.editDriver(saved));
             Assert.Equal(5, drivers.getDriverByUserId("user-new").rating);
 
-            var found = drivers.getDriversByUserIds(new List<string> { saved.objectId, "driver0002" });
+            var found = drivers.getDriversByIds(new List<string> { saved.objectId, "driver0002" });
             Assert.Equal(new[] { "driver0002", saved.objectId }.OrderBy(id => id), found.Select(d => d.objectId).OrderBy(id => id));
             Assert.Equal("خالد العتيبي", drivers.getDriverByUserId("user000001").fullName);
 
@@ -102,7 +102,7 @@ namespace Welradex.Tests
         public void Driver_OrderDriversFollowsTheTrips()
         {
             var drivers = new Driver();
-            var mixed = drivers.getDriversByUserIds(new List<string> { "driver0001", "driver0002" });
+            var mixed = drivers.getDriversByIds(new List<string> { "driver0001", "driver0002" });
             var trips = new[] { "driver0002", "driver0001", "driver0002" }.Select(id => new Trip { driverId = id }).ToList();
 
             Assert.Equal(new[] { "driver0002", "driver0001", "driver0002" }, drivers.orderDrivers(mixed, trips).Select(d => d.objectId));

@@ -30,14 +30,14 @@ namespace Welradex.Droid.ParseClasses.Models
 
         public List<OffersItem> getAllItems()
         {
-            List<OffersItem> mRiders = new List<OffersItem>();
-            ParseQuery<ParseObject> getRidersOffers = ParseObject.GetQuery("ItemRequestOffers");
+            List<OffersItem> mOffers = new List<OffersItem>();
+            ParseQuery<ParseObject> getItemsOffers = ParseObject.GetQuery("ItemRequestOffers");
             // .Result blocks the calling thread. Without SetLimit, Parse returns at most its
             // default of 100 rows.
-            IEnumerable<ParseObject> listOfRidersOffers = getRidersOffers.FindAsync().Result;
-            mRiders = bindOffersData(listOfRidersOffers);
+            IEnumerable<ParseObject> listOfItemsOffers = getItemsOffers.FindAsync().Result;
+            mOffers = bindOffersData(listOfItemsOffers);
 
-            return mRiders;
+            return mOffers;
         }
 
         public bool addItemOffer(OffersItem itemOffer)
@@ -62,13 +62,13 @@ namespace Welradex.Droid.ParseClasses.Models
 
         public List<OffersItem> getOffersForItem(string itemId)
         {
-            List<OffersItem> mRiders = new List<OffersItem>();
+            List<OffersItem> mOffers = new List<OffersItem>();
             // Matches only offers whose itemId equals the given id exactly.
-            ParseQuery<ParseObject> getRidersOffers = ParseObject.GetQuery("ItemRequestOffers").WhereEqualTo("itemId", itemId);
-            IEnumerable<ParseObject> listOfRidersOffers = getRidersOffers.FindAsync().Result;
-            mRiders = bindOffersData(listOfRidersOffers);
+            ParseQuery<ParseObject> getItemsOffers = ParseObject.GetQuery("ItemRequestOffers").WhereEqualTo("itemId", itemId);
+            IEnumerable<ParseObject> listOfItemsOffers = getItemsOffers.FindAsync().Result;
+            mOffers = bindOffersData(listOfItemsOffers);
 
-            return mRiders;
+            return mOffers;
         }
 
         public OffersItem getOfferById(string offerId)

@@ -49,13 +49,13 @@ namespace Welradex.Droid.ParseClasses.Models
         {
             bool flag = false;
 
-            ParseObject rider = new ParseObject("RiderRequestOffers");
-            rider["driverId"] = riderOffer.driverId;
-            rider["riderId"] = riderOffer.riderId;
-            rider["price"] = riderOffer.price;
-            rider["comments"] = riderOffer.comments;
-            rider["isApproved"] = riderOffer.isApproved;
-            Task oPtask = rider.SaveAsync();
+            ParseObject offer = new ParseObject("RiderRequestOffers");
+            offer["driverId"] = riderOffer.driverId;
+            offer["riderId"] = riderOffer.riderId;
+            offer["price"] = riderOffer.price;
+            offer["comments"] = riderOffer.comments;
+            offer["isApproved"] = riderOffer.isApproved;
+            Task oPtask = offer.SaveAsync();
             // Busy-waits on the calling thread until the save ends; a fault counts as failure and
             // no exception is raised here.
             while (!oPtask.IsCompleted) { }
@@ -98,13 +98,13 @@ namespace Welradex.Droid.ParseClasses.Models
             var query = ParseObject.GetQuery("RiderRequestOffers");
             // The offer must already exist under newOffer.objectId; every field is overwritten, so
             // unset values save as empty strings, 0 or false.
-            ParseObject Rider = query.GetAsync(newOffer.objectId).Result;
-            Rider["driverId"] = newOffer.driverId;
-            Rider["riderId"] = newOffer.riderId;
-            Rider["price"] = newOffer.price;
-            Rider["comments"] = newOffer.comments;
-            Rider["isApproved"] = newOffer.isApproved;
-            Task oPtask = Rider.SaveAsync();
+            ParseObject offer = query.GetAsync(newOffer.objectId).Result;
+            offer["driverId"] = newOffer.driverId;
+            offer["riderId"] = newOffer.riderId;
+            offer["price"] = newOffer.price;
+            offer["comments"] = newOffer.comments;
+            offer["isApproved"] = newOffer.isApproved;
+            Task oPtask = offer.SaveAsync();
             while (!oPtask.IsCompleted) { }
             flag = oPtask.IsFaulted == true ? 0 : 1;
             return flag == 0 ? false : true;
@@ -113,8 +113,8 @@ namespace Welradex.Droid.ParseClasses.Models
         public bool deleteOffer(string offerId)
         {
             var query = ParseObject.GetQuery("RiderRequestOffers");
-            ParseObject Rider = query.GetAsync(offerId).Result;
-            Task oPtask = Rider.DeleteAsync();
+            ParseObject offer = query.GetAsync(offerId).Result;
+            Task oPtask = offer.DeleteAsync();
             while (!oPtask.IsCompleted) { }
             return oPtask.IsFaulted == true ? false : true;
         }

@@ -61,15 +61,15 @@ namespace Welradex.Droid.ParseClasses.Models
         /// <summary>
         /// Get&lt;int&gt; throws when a field is missing or not numeric.
         /// </summary>
-        public Statistics bindSingleStatistics(ParseObject trip)
+        public Statistics bindSingleStatistics(ParseObject objStat)
         {
             Statistics mStat = new Statistics();
-            mStat.objectId = trip.ObjectId;
-            mStat.TripsCount = trip.Get<int>("TripsCount");
-            mStat.TripsTotals = trip.Get<int>("TripsTotals");
-            mStat.ShipmentsCount = trip.Get<int>("ShipmentsCount");
-            mStat.ShipmentsTotals = trip.Get<int>("ShipmentsTotals");
-            mStat.RidersCount = trip.Get<int>("RidersCount");
+            mStat.objectId = objStat.ObjectId;
+            mStat.TripsCount = objStat.Get<int>("TripsCount");
+            mStat.TripsTotals = objStat.Get<int>("TripsTotals");
+            mStat.ShipmentsCount = objStat.Get<int>("ShipmentsCount");
+            mStat.ShipmentsTotals = objStat.Get<int>("ShipmentsTotals");
+            mStat.RidersCount = objStat.Get<int>("RidersCount");
             
             return mStat;
         }
@@ -80,15 +80,15 @@ namespace Welradex.Droid.ParseClasses.Models
         public bool editStatistics(Statistics stat)
         {
             ParseQuery<ParseObject> getStat = ParseObject.GetQuery("Statistics");
-            var soTrip = getStat.FirstAsync().Result;
+            var soStat = getStat.FirstAsync().Result;
 
-            soTrip["ShipmentsCount"] = stat.ShipmentsCount;
-            soTrip["ShipmentsTotals"] = stat.ShipmentsTotals;            
-            soTrip["RidersCount"] = stat.RidersCount;
-            soTrip["TripsCount"] = stat.TripsCount;
-            soTrip["TripsTotals"] = stat.TripsTotals;
+            soStat["ShipmentsCount"] = stat.ShipmentsCount;
+            soStat["ShipmentsTotals"] = stat.ShipmentsTotals;            
+            soStat["RidersCount"] = stat.RidersCount;
+            soStat["TripsCount"] = stat.TripsCount;
+            soStat["TripsTotals"] = stat.TripsTotals;
 
-            Task taskSaveAsync = soTrip.SaveAsync();
+            Task taskSaveAsync = soStat.SaveAsync();
             do
             {
             } while (!taskSaveAsync.IsCompleted);
