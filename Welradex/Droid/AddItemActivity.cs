@@ -302,9 +302,7 @@ namespace Welradex.Droid
         }
         private void NotifyDriverGoingToThisDistination()
         {
-            var driversIds = new List<string> { };
-
-            driversIds = trip.getTripsDriversId_From_To_RangeDate_Zone(4,item.fromZone);
+            var driversIds = trip.getTripsDriversId_From_To_RangeDate_Zone(4,item.fromZone);
           
             foreach (String driverId in driversIds)
             {

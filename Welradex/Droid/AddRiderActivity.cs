@@ -282,9 +282,7 @@ namespace Welradex.Droid
             }
             else {
 
-                var driversIds = new List<string> { };
-
-                driversIds = trip.getTripsDriversId_From_To_RangeDate_Zone(4,rider.fromZone);
+                var driversIds = trip.getTripsDriversId_From_To_RangeDate_Zone(4,rider.fromZone);
 
                 
                 foreach (String driverId in driversIds)

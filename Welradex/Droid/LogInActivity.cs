@@ -141,7 +141,7 @@ namespace Welradex.Droid
 
                 UserCoreData UCD = new UserCoreData();
                 UCD.createCoreUsersTable();
-                int testId3 = UCD.insertCoreUser(user);
+                UCD.insertCoreUser(user);
 
                 assignCoreDriver(user);
 
@@ -169,7 +169,7 @@ namespace Welradex.Droid
 
                 Driver driver = D.getDriverByUserId(user.objectId);
                 DCD.createCoreDriversTable();
-                Int32 int2 = DCD.assignDriver(driver);
+                DCD.assignDriver(driver);
             }
             else {
                 Driver D = new Driver();
@@ -181,8 +181,7 @@ namespace Welradex.Droid
                     D = D.getDriverByUserId(user.objectId);
                     DCD.assignDriver(D);
 
-                    ParseUser currentUser = new ParseUser();
-                    currentUser = ParseUser.CurrentUser;
+                    ParseUser currentUser = ParseUser.CurrentUser;
                     currentUser["isDriver"] = true;
                     Task addDriver = currentUser.SaveAsync();
                     while (!addDriver.IsCompleted)

@@ -87,7 +87,6 @@ namespace Welradex.Droid
                 
                 popup.MenuItemClick += (s1, arg1) =>
                 {
-                    string x = arg1.Item.Order.ToString()+" -- "+arg1.Item.ItemId.ToString();
                     if (arg1.Item.Order == 1)
                     {
                         Intent intent = new Intent(context, typeof(UserHomeActivity));

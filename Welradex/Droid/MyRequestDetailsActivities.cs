@@ -261,8 +261,7 @@ namespace Welradex.Droid
         /// </summary>
         void showOfferAlert(int position)
         {
-            OffersItem offer = new OffersItem();
-            offer = offersList[position];
+            OffersItem offer = offersList[position];
 
             var alert = new Android.App.AlertDialog.Builder(this);
             alert.SetTitle(GetString(Resource.String.itemInfor));
@@ -327,8 +326,7 @@ namespace Welradex.Droid
 
         void showDriverInfor(string driverId)
         {
-            var driver = new Driver();
-            driver = driversList.Where(x => x.objectId == driverId).FirstOrDefault();
+            var driver = driversList.Where(x => x.objectId == driverId).FirstOrDefault();
             if (driver == null) return;
 
             var alert = new Android.App.AlertDialog.Builder(this);
@@ -678,8 +676,7 @@ namespace Welradex.Droid
 
         void showOfferAlert(int position)
         {
-            OffersRider offer = new OffersRider();
-            offer = offersList[position];
+            OffersRider offer = offersList[position];
 
             var alert = new Android.App.AlertDialog.Builder(this);
             alert.SetTitle(GetString(Resource.String.itemInfor));
@@ -734,8 +731,7 @@ namespace Welradex.Droid
 
         void showDriverInfor(string driverId)
         {
-            var driver = new Driver();
-            driver = driversList.Where(x => x.objectId == driverId).FirstOrDefault();
+            var driver = driversList.Where(x => x.objectId == driverId).FirstOrDefault();
             if (driver == null) return;
 
             var alert = new Android.App.AlertDialog.Builder(this);

@@ -60,7 +60,6 @@ namespace Welradex.Droid
                 content = content + "\n جوال المرسل: 0 " + item.ownerMobile;
                 content = content + "\n\n افتح نافذة الإشعارات لمزيد من التفاصيل";
 
-                var notificationText = content;
 
                 var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                                         + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\"," + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + "\"},"
@@ -82,7 +81,6 @@ namespace Welradex.Droid
             content = content + "\n جوال المرسل: 0 " + item.ownerMobile;
             content = content + "\n\n افتح نافذة الإشعارات لمزيد من التفاصيل";
            
-            var notificationText = content;
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                                + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\"," + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + "\"},"
@@ -102,7 +100,6 @@ namespace Welradex.Droid
             content = content + "\n المرسل:  " + item.ownerName;
             content = content + "\n جوال المرسل: 0 " + item.ownerMobile;
 
-            var notificationText = content;
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                                + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\"," + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + "\"},"
@@ -126,14 +123,11 @@ namespace Welradex.Droid
                 RiderAddedAdminNotification(rider, trip, driver);
                 var heading = rider.age + " راكب  جديد على رحلتك من " + SCD.getCityName(trip.from) + " إلى  " + SCD.getCityName(trip.to);
                 var content = "";
-                var content1 = "";
 
-                content1 = content1 + "اسم الراكب:" + rider.name;
+                content = content + "اسم الراكب:" + rider.name;
 
-                string mobile2 = "0" + rider.mobile;
-                content1 = content1 + "\n جوال الراكب : 0" + rider.mobile;
-                content1 += "\n افتح نافذة الإشعارات لمزيد من التفاصيل";
-                content = content1;
+                content = content + "\n جوال الراكب : 0" + rider.mobile;
+                content += "\n افتح نافذة الإشعارات لمزيد من التفاصيل";
 
           
                         var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
@@ -156,14 +150,11 @@ namespace Welradex.Droid
         {
             var heading = " راكب  جديد على رحلتك من " + SCD.getCityName(trip.from) + " إلى  " + SCD.getCityName(trip.to);
             var content = "";
-            var content1 = "";
 
-            content1 = content1 + "اسم الراكب:" + rider.name;
-            content1 = content1 + "\n العدد :" + rider.age;
-            string mobile2 = "0" + rider.mobile;
-            content1 = content1 + "\n جوال الراكب : 0" + rider.mobile;
-            content1 += "\n افتح نافذة الإشعارات لمزيد من التفاصيل";
-            content = content1;
+            content = content + "اسم الراكب:" + rider.name;
+            content = content + "\n العدد :" + rider.age;
+            content = content + "\n جوال الراكب : 0" + rider.mobile;
+            content += "\n افتح نافذة الإشعارات لمزيد من التفاصيل";
 
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
@@ -179,15 +170,12 @@ namespace Welradex.Droid
         {
             var heading = " طلب توصيل راكب جديد " + SCD.getCityName(trip.from) + " إلى  " + SCD.getCityName(trip.to);
             var content = "";
-            var content1 = "";
 
-            content1 = content1 + "اسم الراكب:" + rider.name;
-            content1 = content1 + "\n العدد :" + rider.age;
-            string mobile2 = "0" + rider.mobile;
+            content = content + "اسم الراكب:" + rider.name;
+            content = content + "\n العدد :" + rider.age;
             
-            content1 = content1 + "\n جوال الراكب : 0" + rider.mobile;
-            content1 += "\n افتح نافذة الإشعارات لمزيد من التفاصيل";
-            content = content1;
+            content = content + "\n جوال الراكب : 0" + rider.mobile;
+            content += "\n افتح نافذة الإشعارات لمزيد من التفاصيل";
 
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
@@ -203,16 +191,13 @@ namespace Welradex.Droid
             var heading = " طلب توصيل إرسالية من " + SCD.getCityName(item.from) + "  إلى " + SCD.getCityName(item.to);
             var content = "";
 
-            var content1 = "";
             int Mobile = 333333;
 
 
-            content1 = content1 + "النوع: " + item.itemType;
-            content1 = content1 + "\n المرسل:  " + item.ownerName;
+            content = content + "النوع: " + item.itemType;
+            content = content + "\n المرسل:  " + item.ownerName;
 
-            content1 += "\n مزيد من التفاصيل في صفحة الطلبات ";
-            content = content1;
-            var message = content;
+            content += "\n مزيد من التفاصيل في صفحة الطلبات ";
 
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
@@ -235,12 +220,10 @@ namespace Welradex.Droid
             int Mobile = 333333;
             var content = "";
 
-            var content1 = "";
 
-            content1 = content1 + "اسم الراكب:" + rider.name;
-            content1 = content1 + "\n العدد :" + rider.age;
-            content1 += "\n مزيد من التفاصيل في صفحة الطلبات ";
-            content = content1;
+            content = content + "اسم الراكب:" + rider.name;
+            content = content + "\n العدد :" + rider.age;
+            content += "\n مزيد من التفاصيل في صفحة الطلبات ";
             
     var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                          + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
@@ -264,12 +247,10 @@ namespace Welradex.Droid
               var heading = "طلب توصيل ركاب من " + SCD.getCityName(rider.from) + " إلى  " + SCD.getCityName(rider.to);
             var content = "";
 
-            var content1 = "";
 
-            content1 = content1 + "اسم الراكب:" + rider.name;
-            content1 = content1 + "\n العدد :" + rider.age;
-            content1 += "\n مزيد من التفاصيل في صفحة الطلبات ";
-            content = content1;
+            content = content + "اسم الراكب:" + rider.name;
+            content = content + "\n العدد :" + rider.age;
+            content += "\n مزيد من التفاصيل في صفحة الطلبات ";
            
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                                + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
@@ -296,11 +277,9 @@ namespace Welradex.Droid
 
              content = content + "\nالسعر المعروض : " + offerPrice;
             content = content + "\n  السائق " + driver.fullName;
-            string driverMobile = "0" + driver.mobile;
 
             content += "\n مزيد من التفاصيل في صفحة الطلبات ";
 
-            var notificationText = content;
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                                + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
@@ -328,7 +307,6 @@ namespace Welradex.Droid
             string itemMobile = "0" + item.ownerMobile;
             content = content + "\n الجوال: " + itemMobile;
 
-            var notificationText = content;
 
            
 
@@ -350,11 +328,9 @@ namespace Welradex.Droid
 
            content = content + "\nالسعر المعروض : " + offerPrice;
             content = content + "\n  السائق " + driver.fullName;
-            string driverMobile = "0" + driver.mobile;
 
             content += "\n مزيد من التفاصيل في صفحة الطلبات ";
 
-            var notificationText = content;
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                                + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
@@ -373,13 +349,11 @@ namespace Welradex.Droid
 
             content = content + "\nالسعر المعروض : " + offerPrice;
             content = content + "\n  السائق " + driver.fullName;
-            string driverMobile = "0" + driver.mobile;
               content = content + "\n  العميل " + rider.name;
             string riderMobile = "0" + rider.mobile;
             content = content + "\n الجوال: " + riderMobile;
             content += "\n مزيد من التفاصيل في صفحة الطلبات ";
 
-            var notificationText = content;
 
              var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                      + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
@@ -398,14 +372,12 @@ namespace Welradex.Droid
             var heading = " تم قبول عرضك لتوصيل الإرسالية من " + SCD.getCityName(item.from) + "  إلى " + SCD.getCityName(item.to);
             var content = "";
   
-            var content1 = "";
 
-             content1 = content1 + "\nالسعر : " + offer.price;
-            content1 = content1 + "\n  العميل :" + item.ownerName;
+             content = content + "\nالسعر : " + offer.price;
+            content = content + "\n  العميل :" + item.ownerName;
             string itemMobile = "0" + item.ownerMobile;
-            content1 = content1 + "\n الجوال: " + itemMobile;
-            content1 += "\n مزيد من التفاصيل في صفحة الطلبات ";
-            content = content1;
+            content = content + "\n الجوال: " + itemMobile;
+            content += "\n مزيد من التفاصيل في صفحة الطلبات ";
 
             byte[] byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                             + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
@@ -428,14 +400,12 @@ namespace Welradex.Droid
             var heading = "تم قبول عرض لتوصيل الإرسالية من " + SCD.getCityName(item.from) + "  إلى " + SCD.getCityName(item.to);
             var content = "";
 
-            var content1 = "";
 
-            content1 = content1 + "\nالسعر : " + offer.price;
-            content1 = content1 + "\n  العميل :" + item.ownerName;
+            content = content + "\nالسعر : " + offer.price;
+            content = content + "\n  العميل :" + item.ownerName;
             string itemMobile = "0" + item.ownerMobile;
-            content1 = content1 + "\n الجوال: " + itemMobile;
-            content1 += "\n مزيد من التفاصيل في صفحة الطلبات ";
-            content = content1;
+            content = content + "\n الجوال: " + itemMobile;
+            content += "\n مزيد من التفاصيل في صفحة الطلبات ";
 
         
                                                 
@@ -458,16 +428,14 @@ namespace Welradex.Droid
             var heading = " تحويل عمولة التطبيق ";
             var content = "";
 
-            var content1 = "";
 
-            content1 = content1 + "\nنرجو تحويل عمولة التطبيق فور تسليم الإرسالية";
-            content1 = content1 + "\nالإرسالية : " + item.itemType;
-            content1 = content1 + "\nالعمولة : " + offer.price * 0.15;
-            content1 = content1 + "\n  العميل :" + item.ownerName;
+            content = content + "\nنرجو تحويل عمولة التطبيق فور تسليم الإرسالية";
+            content = content + "\nالإرسالية : " + item.itemType;
+            content = content + "\nالعمولة : " + offer.price * 0.15;
+            content = content + "\n  العميل :" + item.ownerName;
             string itemMobile = "0" + item.ownerMobile;
-            content1 = content1 + "\n الجوال: " + itemMobile;
-            content1 += "\n بإمكانك مشاهدة الحسابات المتوفرة في صفحة من نحن - الحسابات البنكية ";
-            content = content1;
+            content = content + "\n الجوال: " + itemMobile;
+            content += "\n بإمكانك مشاهدة الحسابات المتوفرة في صفحة من نحن - الحسابات البنكية ";
 
             byte[] byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                             + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
@@ -489,16 +457,14 @@ namespace Welradex.Droid
             var heading = " تم توصيل إرسالية بنجاح " + SCD.getCityName(item.from) + "  إلى " + SCD.getCityName(item.to);
             var content = "";
 
-            var content1 = "";
 
-            content1 = content1 + "\nالسعر : " + offer.price + "، العمولة " + offer.price* 0.15;
-            content1 = content1 + "\n  العميل :" + item.ownerName;
+            content = content + "\nالسعر : " + offer.price + "، العمولة " + offer.price* 0.15;
+            content = content + "\n  العميل :" + item.ownerName;
             string itemMobile = "0" + item.ownerMobile;
-            content1 = content1 + "\n الجوال: " + itemMobile;
-            content1 = content1 + "\n  السائق :" + driver.fullName;
+            content = content + "\n الجوال: " + itemMobile;
+            content = content + "\n  السائق :" + driver.fullName;
             string driverMobile = "0" + driver.mobile;
-            content1 = content1 + "\n الجوال: " + driverMobile;
-            content = content1;
+            content = content + "\n الجوال: " + driverMobile;
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                    + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
@@ -520,14 +486,12 @@ namespace Welradex.Droid
             var content = "";
             
  
-            var content1 = "";
 
-            content1 = content1 + "\nالسعر : " + offer.price;
-            content1 = content1 + "\n  العميل :" + rider.name;
-            string itemMobile = "0" + rider.mobile;
-            content1 = content1 + "\n الجوال: " + itemMobile;
-            content1 += "\n مزيد من التفاصيل في صفحة الطلبات ";
-            content = content1;
+            content = content + "\nالسعر : " + offer.price;
+            content = content + "\n  العميل :" + rider.name;
+            string riderMobile = "0" + rider.mobile;
+            content = content + "\n الجوال: " + riderMobile;
+            content += "\n مزيد من التفاصيل في صفحة الطلبات ";
 
             byte[] byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                             + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
@@ -558,14 +522,12 @@ namespace Welradex.Droid
             var heading = "تحويل عمولة التطبيق ";
             var content = "";
 
-            var content1 = "";
 
-            content1 = content1 + "\nنرجو تحويل عمولة التطبيق فور توصيل الراكب ";
-            content1 = content1 + "\n  العمولة :" + offer.price * 0.15;
-            content1 = content1 + "\n  العميل :" + rider.name;
-            string itemMobile = "0" + rider.mobile;
-            content1 = content1 + "\n الجوال: " + itemMobile;
-            content = content1;
+            content = content + "\nنرجو تحويل عمولة التطبيق فور توصيل الراكب ";
+            content = content + "\n  العمولة :" + offer.price * 0.15;
+            content = content + "\n  العميل :" + rider.name;
+            string riderMobile = "0" + rider.mobile;
+            content = content + "\n الجوال: " + riderMobile;
 
             byte[] byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                             + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
@@ -590,16 +552,14 @@ namespace Welradex.Droid
             var heading = " تم توصيل راكب بنجاح " + SCD.getCityName(rider.from) + "  إلى " + SCD.getCityName(rider.to);
             var content = "";
 
-            var content1 = "";
 
-            content1 = content1 + "\nالسعر : " + offer.price;
-            content1 = content1 + "\n  العميل :" + rider.name;
-            string itemMobile = "0" + rider.mobile;
-            content1 = content1 + "\n الجوال: " + itemMobile;
-            content1 = content1 + "\n  السائق :" + driver.fullName;
+            content = content + "\nالسعر : " + offer.price;
+            content = content + "\n  العميل :" + rider.name;
+            string riderMobile = "0" + rider.mobile;
+            content = content + "\n الجوال: " + riderMobile;
+            content = content + "\n  السائق :" + driver.fullName;
             string driverMobile = "0" + driver.mobile;
-            content1 = content1 + "\n الجوال: " + driverMobile;
-            content = content1;
+            content = content + "\n الجوال: " + driverMobile;
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                    + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
@@ -616,14 +576,12 @@ namespace Welradex.Droid
             var heading = " تم قبول عرضك للتوصيل من  " + SCD.getCityName(rider.from) + "  إلى " + SCD.getCityName(rider.to);
             var content = "";
 
-            var content1 = "";
 
-            content1 = content1 + "\nالسعر : " + offer.price;
-            content1 = content1 + "\n  العميل :" + rider.name;
-            string itemMobile = "0" + rider.mobile;
-            content1 = content1 + "\n الجوال: " + itemMobile;
-            content1 += "\n مزيد من التفاصيل في صفحة الطلبات ";
-            content = content1;
+            content = content + "\nالسعر : " + offer.price;
+            content = content + "\n  العميل :" + rider.name;
+            string riderMobile = "0" + rider.mobile;
+            content = content + "\n الجوال: " + riderMobile;
+            content += "\n مزيد من التفاصيل في صفحة الطلبات ";
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                    + "\"app_id\": \"YOUR_ONESIGNAL_APP_ID\","
@@ -638,14 +596,12 @@ namespace Welradex.Droid
         {
             var heading = "تم قبولك على الرحلة المتجهة من " + SCD.getCityName(trip.from) + " إلي " + SCD.getCityName(trip.to);
             var content = "";
-            var content1 = "";
-            content1 = content1 + "\n السائق : " + driverName;
-            content1 = content1 + "\n الجوال : 0 " + driverMobile;
-            content = content1;
+            content = content + "\n السائق : " + driverName;
+            content = content + "\n الجوال : 0 " + driverMobile;
             byte[] byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                      + "\"app_id\": \"" + AppId + "\","
                                                      + "\"headings\": {\"ar\":  \" " + Json(heading) + " \" },"
-                                                     + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content1) + "\"},"
+                                                     + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + "\"},"
                                                      + "\"included_segments\": [\"Managers\" , \"TripAdmins\"],"
                                                      + "\"filters\": [{\"field\": \"tag\", \"key\": \"rider\", \"relation\": \"=\", \"value\": \"r" + riderMobile + "\"}]"
 
@@ -676,19 +632,17 @@ namespace Welradex.Droid
         {
 
             var heading = " طلب تحديث كلمة المرور";
-            var content = "";
+            var content = " ";
 
-            var content1 = " ";
 
-            content1 = content1 + "\n السائق: " + driver.fullName;
-            content1 = content1 + "\n الجوال: 0 " + driver.mobile;
-            content1 = content1 + "\n الرمز :" + driver.userId;
-            content = content1;
+            content = content + "\n السائق: " + driver.fullName;
+            content = content + "\n الجوال: 0 " + driver.mobile;
+            content = content + "\n الرمز :" + driver.userId;
 
             var byteArray = System.Text.Encoding.UTF8.GetBytes("{"
                                                    + "\"app_id\": \"" + AppId + "\","
                                                                                  + "\"headings\": {\"en\":  \" " + Json(heading) + " \" },"
-                                                                                 + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content1) + "\"},"
+                                                                                 + "\"contents\": {\"en\": \" " + Json(content) + " \" , \"ar\": \" " + Json(content) + "\"},"
                 + "\"included_segments\": [\"Managers\" , \"ResetPassword\"]}");
 
 
