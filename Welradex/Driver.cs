@@ -172,8 +172,6 @@ namespace Welradex
 
         public bool addNewDriver(Driver nDriver)
         {
-            var done = false;
-
             var Driver = new ParseObject("Driver");
 
             Driver["userId"] = nDriver.userId;

@@ -177,8 +177,6 @@ namespace Welradex
         /// </summary>
         public string addNewRider(Rider nRider)
         {
-            var done = false;
-
             var Rider = new ParseObject("Rider");
 
             Rider["tripId"] = nRider.tripId;
@@ -210,8 +208,6 @@ namespace Welradex
             /// </summary>
             public bool addRiderToHistory(Rider nRider, string driverId)
         {
-            var done = false;
-
             var Rider = new ParseObject("RiderHistory");
 
             Rider["objectId_old"] = nRider.objectId;
@@ -244,8 +240,6 @@ namespace Welradex
         /// </summary>
         public bool editRider(Rider rider)
         {
-            int updated = 0;
-
             var objectID = rider.objectId;
             var query = ParseObject.GetQuery("Rider");
             ParseObject result = query.GetAsync(objectID).Result;

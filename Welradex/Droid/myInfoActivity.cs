@@ -120,7 +120,6 @@ namespace Welradex.Droid
         }
         private void uploadUserImage()
         {
-            Bitmap myBitmap = null;
              using (WebClient WC = new WebClient())
             {
 

@@ -42,7 +42,6 @@ namespace Welradex.Droid.ParseClasses.Models
 
         public bool addItemOffer(OffersItem itemOffer)
         {
-            bool success = false;
             // Always creates a new row, so calling this twice stores two offers.
             ParseObject soOffer = new ParseObject("ItemRequestOffers");
             soOffer["driverId"] = itemOffer.driverId;
@@ -90,7 +89,6 @@ namespace Welradex.Droid.ParseClasses.Models
         /// </summary>
         public bool editOffer(OffersItem newOffer)
         {
-            int result = 0;
             ParseQuery<ParseObject> getOffer = ParseObject.GetQuery("ItemRequestOffers");
             ParseObject soOffer = getOffer.GetAsync(newOffer.objectId).Result;
             soOffer["driverId"] = newOffer.driverId;
