@@ -58,8 +58,8 @@ namespace Welradex
             string dayName = getdayName(dayOfWeek);
             // Month and day are not zero-padded. For example, year 1445, month 9, day 3 gives the
             // day name, two spaces, "1445 - 9 - 3", then two trailing spaces.
-            string HDate = dayName + "  " + year + " - " + month + " - " + day + "  ";
-            return HDate;
+            string hijriDate = dayName + "  " + year + " - " + month + " - " + day + "  ";
+            return hijriDate;
         }
     }
     public class HDate

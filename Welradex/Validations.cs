@@ -103,13 +103,13 @@ namespace Welradex
         }
         // to checking the riders count
         // allow only counts from 1 to 15
-        public bool CheckRidersCount(String age)
+        public bool CheckRidersCount(String ridersCount)
         {
             int num;
 
             try
             {
-                num = int.Parse(age);
+                num = int.Parse(ridersCount);
             }
             catch (Exception ignore)
             {

@@ -111,8 +111,8 @@ namespace Welradex.Droid
             try
             {
                 var before = DateTime.Now.AddDays(-1);
-                var count = conn.Table<Requests>().Where(record => record.type == "rider" && record.from == from && record.to == to && record.date > before).ToList();
-                if (count.Count > 0)
+                var requests = conn.Table<Requests>().Where(record => record.type == "rider" && record.from == from && record.to == to && record.date > before).ToList();
+                if (requests.Count > 0)
                     return true;
                 else
                     return false;
@@ -134,8 +134,8 @@ namespace Welradex.Droid
             try
             {
                 var before = DateTime.Now.AddDays(-1);
-                var count = conn.Table<Requests>().Where(record => record.type == "item" && record.from == from && record.to == to && record.date > before).ToList();
-                if (count.Count > 0)
+                var requests = conn.Table<Requests>().Where(record => record.type == "item" && record.from == from && record.to == to && record.date > before).ToList();
+                if (requests.Count > 0)
                     return true;
                 else
                     return false;

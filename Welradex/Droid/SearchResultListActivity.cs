@@ -464,8 +464,8 @@ namespace Welradex.Droid
                 // The drawable is looked up by name through reflection. A rating of 3 gives Star3,
                 // and a value with no matching drawable throws.
                 string imageName = "Star" + driverItem.rating;
-                int imagePath = (int)typeof(Resource.Drawable).GetField(imageName).GetValue(null);
-                trip_rating.SetImageResource(imagePath);
+                int resId = (int)typeof(Resource.Drawable).GetField(imageName).GetValue(null);
+                trip_rating.SetImageResource(resId);
 
 
                 if (driverItem.userImageName != "" && ImagesController.UsersImages.ContainsKey(driverItem.userImageName))

@@ -158,8 +158,8 @@ namespace Welradex.Droid
         private static void setRatingImage(ImageView Dtl_rating)
         {
             string imageName = "Star" + driver.rating;
-            int imagePath = (int)typeof(Resource.Drawable).GetField(imageName).GetValue(null);
-            Dtl_rating.SetImageResource(imagePath);
+            int resId = (int)typeof(Resource.Drawable).GetField(imageName).GetValue(null);
+            Dtl_rating.SetImageResource(resId);
         }
 
         private static void acceptItems(TextView Dtl_isAcceptItems, ImageView Dtl_AcceptItemImage)

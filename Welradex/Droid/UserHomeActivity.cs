@@ -96,8 +96,8 @@ namespace Welradex.Droid
             try
             {
                 var rate = "Star" + driver.rating;
-               var path =  typeof(Resource.Drawable).GetField(rate).GetValue(null);
-                rating.SetImageResource((int)path);
+               var resId =  typeof(Resource.Drawable).GetField(rate).GetValue(null);
+                rating.SetImageResource((int)resId);
                 tripsCounter.Text = driver.tripsCounter.ToString();
                 ridersCounter.Text = driver.ridersCounter.ToString();
                 itemsCounter.Text = driver.itemsCounter.ToString();

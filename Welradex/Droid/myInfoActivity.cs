@@ -146,8 +146,8 @@ namespace Welradex.Droid
             nationalID.Text = coreDriver.nationalID;
             try
             {
-                string uri = "Star" + coreDriver.rating;
-                int rateID = (int)typeof(Resource.Drawable).GetField(uri).GetValue(null);
+                string imageName = "Star" + coreDriver.rating;
+                int rateID = (int)typeof(Resource.Drawable).GetField(imageName).GetValue(null);
                 rating.SetImageResource(rateID);
             }catch(Exception)
             {
@@ -213,8 +213,8 @@ namespace Welradex.Droid
             driver.ridersCounter = coreDriver.ridersCounter;
             driver.customTripIDs = coreDriver.customTripIDs;
 
-            string uri = "Star" + coreDriver.rating;
-            int rateID = (int)typeof(Resource.Drawable).GetField(uri).GetValue(null);
+            string imageName = "Star" + coreDriver.rating;
+            int rateID = (int)typeof(Resource.Drawable).GetField(imageName).GetValue(null);
             rating.SetImageResource(rateID);
         }
         
